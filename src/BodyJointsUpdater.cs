@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Updates child joints in ascending updateIndex order so a parent joint moves before joints that
+/// depend on it.
+/// </summary>
+public class BodyJointsUpdater : MonoBehaviour {
+	private BodyJoint[] childJoints;
+
+	void OnEnable() {
+		childJoints = GetComponentsInChildren<BodyJoint>();
+	}
+	
+	/// <summary>
+	/// Runs until every joint has updated once; an index gap only costs an empty pass, but no
+	/// joints found means the loop is skipped.
+	/// </summary>
+	void Update () {
+		int currentUpdateStep = 0;
+		int loopCounter = childJoints.Length;
+		
+		while(loopCounter > 0) {
+			for(int i = 0; i < childJoints.Length; i++) {
+				if(childJoints[i].updateIndex == currentUpdateStep) {
+					childJoints[i].JointUpdate();
+					loopCounter--;
+				}
+				
+				if(loopCounter == 0) break;
+			}
+			
+			currentUpdateStep++;
+		}
+	}
+}

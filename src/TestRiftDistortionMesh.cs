@@ -1,0 +1,98 @@
+using UnityEngine;
+
+/// <summary>
+/// Builds a 101 by 101 vertex grid whose vertices are pushed away from their Rift space mapping,
+/// with the UVs left undistorted.
+/// </summary>
+public class TestRiftDistortionMesh : MonoBehaviour
+{
+	private const int NumSegments = 100;
+	private const int NumSegmentsPlusOne = NumSegments + 1;
+	/// <summary>
+	/// Steps are 1/101, so the last vertex sits at 100/101, just short of 1.
+	/// </summary>
+	private const float InvNumSegmentsPlusOne = 1.0f / (float)NumSegmentsPlusOne;
+
+
+	// Use this for initialization
+	void Start ()
+	{
+		// Delayed by one second before the mesh is built.
+		Invoke ("CreateMesh", 1.0f);
+	}
+	
+	void CreateMesh()
+	{
+		mesh = new Mesh();
+		
+		Vector3[] verts = new Vector3[NumSegmentsPlusOne * NumSegmentsPlusOne];
+		Vector2[] uvs = new Vector2[NumSegmentsPlusOne * NumSegmentsPlusOne];
+		int[] indices = new int[NumSegments * NumSegments * 6];
+
+		Vector2 v2;
+
+		Vector2 test2;
+		for(int y = 0; y < NumSegmentsPlusOne; ++y)
+		{
+			float viewportY = (float)y * InvNumSegmentsPlusOne;
+			for(int x = 0; x < NumSegmentsPlusOne; ++x)
+			{
+				float viewportX = (float)x * InvNumSegmentsPlusOne;
+				
+				// x and y are swapped here, so UV u follows the row index.
+				v2.x = viewportY;
+				v2.y = viewportX;
+				
+				uvs[y * NumSegmentsPlusOne + x] = v2;
+
+				test2 = CameraManager.ViewportSpaceToRiftSpace(v2);
+				
+				// Moves each vertex by 0.13333 of the gap between its viewport position and its
+				// Rift position.
+				v2 += (v2 - test2) * 0.13333f;
+
+				verts[y * NumSegmentsPlusOne + x] = new Vector3(v2.x, v2.y, 0.0f);
+			}
+		}
+		
+		int iz = 0;
+		for(int yz = 0; yz < NumSegments; ++yz)
+		{
+			for(int xz = 0; xz < NumSegments; ++xz)
+			{
+				// Two triangles per grid cell, six indices each: 100 × 100 × 6 = 60000 indices.
+				indices[iz] = (yz + 1) * NumSegmentsPlusOne + (xz + 1);
+				indices[iz + 1] = (yz) * NumSegmentsPlusOne + (xz + 1);
+				indices[iz + 2] = (yz) * NumSegmentsPlusOne + (xz);
+				
+				indices[iz + 3] = (yz) * NumSegmentsPlusOne + (xz);
+				indices[iz + 4] = (yz + 1) * NumSegmentsPlusOne + (xz);
+				indices[iz + 5] = (yz + 1) * NumSegmentsPlusOne + (xz + 1);
+				
+				iz += 6;
+			}
+		}
+		
+		mesh.vertices = verts;
+		mesh.uv = uvs;
+		mesh.triangles = indices;
+		
+		MeshFilter filter;
+		
+		if((filter = GetComponent<MeshFilter>()) != null)
+		{
+			filter.sharedMesh = mesh;
+		}
+	}
+	
+	void CleanUp()
+	{
+		if(mesh)
+		{
+			DestroyImmediate(mesh);
+			mesh = null;
+		}
+	}
+	
+	Mesh mesh;
+}
