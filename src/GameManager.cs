@@ -92,7 +92,7 @@ public class GameManager : MonoBehaviour {
 		{
 			Screen.lockCursor = true;
 		} else if ((InMenu || SceneSetup.paused || SceneSetup.levelFinished)
-			&& ControlManager.controlMode == ControlManager.ControlMode.MouseKeyboard && Screen.lockCursor) {
+			&& ControlManager.controlMode == ControlManager.ControlMode.PC && Screen.lockCursor) {
 			Screen.lockCursor = false;
 		}
 		

@@ -26,7 +26,7 @@ public class WidgetsForControlType : MonoBehaviour
 		// hidden.
 		DisableAll ();
 
-		if(ControlManager.controlMode == ControlManager.ControlMode.KeyboardAndMouse)
+		if(ControlManager.controlMode == ControlManager.ControlMode.PC)
 		{
 			for(int x = 0; x < pcControlWidgets.Length; ++x)
 			{

@@ -1,0 +1,27 @@
+// Test helpers: a fresh stand-in player and game statics for each test (tests share one process).
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+	/// <summary>A fresh player: no objects, scenes, prefs or input, and the game's statics at their start values.</summary>
+	public static void Fresh()
+	{
+		Host.Reset();
+		Host.ThrowExceptions = true;
+		MessageManager.callbacks.Clear();
+		ControlManager.controlMode = ControlManager.ControlMode.PC;
+		CameraManager.CurrentCameraMode = CameraManager.CameraMode.Standard;
+	}
+
+	/// <summary>Starts the start example's scenes the way the start does.</summary>
+	public static void Start(int frames = 2)
+	{
+		Fresh();
+		Scenes.Register();
+		Host.Start();
+		Host.Frames(frames);
+	}
+}
