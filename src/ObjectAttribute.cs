@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One argument or output of a SequenceAction.
+/// One argument or output of a SequenceAction. An argument that takes input from another action
+/// reads that action's output (inputAction, output inputIndex) in place of its stored value.
 /// </summary>
 [System.Serializable]
 public class ObjectAttribute
@@ -18,10 +19,14 @@ public class ObjectAttribute
 	public Type attributeType;
 	public bool takesInputAction;
 	public object value;
+	public SequenceAction inputAction;
+	public int inputIndex;
 
-	public GameObject ValueAsGameObject () { return value as GameObject; }
-	public string ValueAsString () { return value as string; }
-	public float ValueAsFloat () { return value is float ? (float)value : 0f; }
-	public bool ValueAsBool () { return value is bool && (bool)value; }
-	public int ValueAsInt () { return value is int ? (int)value : 0; }
+	object Value () { return takesInputAction && inputAction != null ? inputAction.GetOutputValue(inputIndex) : value; }
+
+	public GameObject ValueAsGameObject () { return Value() as GameObject; }
+	public string ValueAsString () { return Value() as string; }
+	public float ValueAsFloat () { object v = Value(); return v is float ? (float)v : 0f; }
+	public bool ValueAsBool () { object v = Value(); return v is bool && (bool)v; }
+	public int ValueAsInt () { object v = Value(); return v is int ? (int)v : 0; }
 }

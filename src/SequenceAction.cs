@@ -20,14 +20,29 @@ public abstract class SequenceAction
 
 	public abstract void SetupNode ();
 
+	/// <summary>
+	/// Sizes the arguments, keeping those already stored, so SetupNode only fills in what is new.
+	/// </summary>
 	public void ResizeArgArray (int size)
 	{
+		actionArgs = Resized(actionArgs, size);
 	}
 
 	public void ResizeOutputArgArray (int size)
 	{
+		outputArgs = Resized(outputArgs, size);
 	}
 
+	static ObjectAttribute[] Resized (ObjectAttribute[] args, int size)
+	{
+		System.Array.Resize(ref args, size);
+		for (int i = 0; i < size; i++)
+			if (args[i] == null)
+				args[i] = new ObjectAttribute();
+		return args;
+	}
+
+	// Link colours and argument drawing belong to the sequence editor's view, not the player.
 	public void SetDefaultLinkColours ()
 	{
 	}
@@ -42,7 +57,7 @@ public abstract class SequenceAction
 
 	public virtual object GetOutputValue (int index)
 	{
-		return null;
+		return outputArgs[index].value;
 	}
 
 	public virtual void RenderArguments (Vector2 offsetPosition, float scale)
