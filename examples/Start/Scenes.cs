@@ -24,12 +24,26 @@ public static class Scenes
 		return Make(name, parent).AddComponent<T>();
 	}
 
+	static void Send(GameObject button, GameObject target, string method)
+	{
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = method;
+	}
+
+	static void Receive(UIValueWidget widget, GameObject receiver, string method)
+	{
+		widget.eventReceiver = receiver;
+		widget.functionName = method;
+	}
+
 	public static void StartScene()
 	{
 		GameObject game = Make("Game");
 		game.AddComponent<DontDestroyObject>();
 		game.AddComponent<GameManager>();
 		game.AddComponent<MusicManager>().musicSource = game.AddComponent<AudioSource>();
+		game.AddComponent<Music>();
 		game.AddComponent<NetConnection>();
 		game.AddComponent<ControlManager>();
 		game.AddComponent<NetworkManager>();
@@ -96,6 +110,19 @@ public static class Scenes
 		menu.steamButton = Make("Greenlight", ui);
 		menu.aButton = Make("A Prompt", ui);
 		menu.riftButton = Make("DisableRift", ui);
+		foreach (GameObject button in new[] { menu.targetsButton, menu.wtellButton, menu.BerserkerButton, menu.ramboButton, menu.hordeButton,
+			menu.moonButton, menu.hangmanButton, menu.spaceButton, menu.quitButton, menu.steamButton, menu.riftButton, Make("Multiplayer", ui) })
+			Send(button, menu.gameObject, button.name);
+		Send(menu.optionsButton, menu.gameObject, "OptionButton");
+		Send(menu.optionsBackButton, menu.gameObject, "OptionBackButton");
+		Send(menu.netTextLabel.gameObject, menu.gameObject, "NetTextButton");
+		Receive(menu.windowCheckbox, menu.gameObject, "OnWindowedChange");
+		Receive(menu.ssaoCheckbox, menu.gameObject, "OnSSAOChange");
+		Receive(menu.lightShaftCheckbox, menu.gameObject, "OnLightShaftsChange");
+		Receive(menu.aaCheckbox, menu.gameObject, "OnAAChange");
+		Receive(menu.controlsHelpCheckbox, menu.gameObject, "OnControlsHelpChange");
+		Receive(menu.musicVolumeSlider, menu.gameObject, "OnMusicVolumeChange");
+		Receive(popup, ui.FindChild("ResolutionPopup").gameObject, "OnResolutionSelectionChange");
 
 		ControlSpecificWidgets hud = Make("HUD", ui).AddComponent<ControlSpecificWidgets>();
 		hud.introScreenPCWidgets = hud.gamePCWidgets = hud.pauseScreenPCWidgets = hud.levelFinishedPcWidgets = hud.pcControlWidgets = new[] { Widget<UIWidget>("PC Hints", ui) };
