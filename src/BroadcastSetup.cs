@@ -28,9 +28,9 @@ public class BroadcastSetup : MonoBehaviour
 
             copyScreen.Setup();
 
-            // Copying is on only while not broadcasting; the start and stop events below turn it
+            // Copying is on only while broadcasting; the start and stop events below turn it
             // on and off.
-            copyScreen.enabled = !twitchBroadcastController.IsBroadcasting;
+            copyScreen.enabled = twitchBroadcastController.IsBroadcasting;
 
             Debug.Log("Setting Twitch scene RT");
 
