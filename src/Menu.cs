@@ -241,6 +241,7 @@ public class Menu : MonoBehaviour
 				optionsButton.SendMessage("OnClick");
 				optionSelected = 0;
 				SelectOption();
+				return;
 			}
 			if (isMainMenu)
 			{

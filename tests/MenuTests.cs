@@ -139,6 +139,7 @@ public class MenuTests
 		Menu menu = StartMenu(Pad.GamePad);
 		Press(KeyCode.Joystick1Button2);
 		Assert.True(Menu.showingOptions);
+		Assert.Same(Popup(menu).gameObject, UICamera.selectedObject);
 		Stick(0f, 1f, 3);
 		Assert.Same(menu.musicVolumeSlider.gameObject, UICamera.selectedObject);
 		Stick(-1f, 0f, 3);
@@ -154,7 +155,6 @@ public class MenuTests
 	{
 		Menu menu = StartMenu(Pad.GamePad);
 		Press(KeyCode.Joystick1Button2);
-		foreach (float y in new[] { 1f, 0f, -1f, 0f }) Stick(0f, y);
 		Press(KeyCode.Joystick1Button0);
 		Assert.True(Popup(menu).isOpen);
 		Assert.True(menu.popupBackSprite.activeSelf);
