@@ -54,6 +54,7 @@ public class HangmanScene : MonoBehaviour {
 			balloon.localScale = Vector3.one * Mathf.Lerp (minScale, maxScale, progress);
 			
 			healthPanel.sliderValue = 1f - progress;
+			if (healthChangedCallback != null) healthChangedCallback (1f - progress);
 			
 			yield return 0;
 		}
@@ -73,6 +74,7 @@ public class HangmanScene : MonoBehaviour {
 		
 		balloonPop.Play ();
 		healthPanel.sliderValue = 0f;
+		if (healthChangedCallback != null) healthChangedCallback (0f);
 		balloonParticlesGO.SetActive (true);
 		balloon.gameObject.SetActive (false);
 	}

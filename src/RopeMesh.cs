@@ -68,7 +68,7 @@ public class RopeMesh : MonoBehaviour {
 		uvs = new Vector2[numSegments * vertsPerRing];
 		tangents = new Vector4[numSegments * vertsPerRing];
 		// Six indices per side of each gap between rings; the extra seam vertex adds none.
-		tris = new int[(numSegments-1) * vertsPerRing * 6];
+		tris = new int[Mathf.Max(numSegments-1, 0) * vertsPerRing * 6];
 		
 		anglePerVert = Mathf.PI * 2.0f / ropeSides;
 		// Used to turn a ring offset of length ropeRadius into a unit normal; a zero radius
