@@ -107,8 +107,7 @@ public class SegmentIntersection
 			sD = 1.0f;              // to prevent possible division by 0.0 later
 			tN = e;
 			// With s fixed at 0, t is the projection of segment1Start onto segment 2, e / c. When
-			// segment 2 has zero length c is 0, and the final division is skipped only if tN is
-			// also below SMALL_NUM.
+			// segment 2 has zero length c and e are 0, so the t=0 edge below picks s.
 			tD = c;
 		}
 		else {                       // get the closest points on the infinite lines
@@ -133,7 +132,7 @@ public class SegmentIntersection
 
 		// Clamping t can move the best s, so sc is recomputed against the clamped t below and
 		// itself clamped into [0, 1].
-		if (tN < 0.0f) {             // tc < 0 => the t=0 edge is visible
+		if (tN <= 0.0f) {            // tc <= 0 => the t=0 edge is visible
 			tN = 0.0f;
 			// recompute sc for this edge
 			if (-d < 0.0f)

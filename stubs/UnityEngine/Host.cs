@@ -26,6 +26,7 @@ namespace UnityEngine
 			public Stack<IEnumerator> stack = new Stack<IEnumerator>();
 			public object waitingOn;
 			public float resumeTime;
+			public int yieldFrame;
 			public Coroutine handle;
 		}
 
@@ -461,6 +462,7 @@ namespace UnityEngine
 				object yielded = top.Current;
 				if (yielded is IEnumerator nested) { r.stack.Push(nested); continue; }
 				r.waitingOn = yielded;
+				r.yieldFrame = Time.frameCount;
 				if (yielded is WaitForSeconds w) r.resumeTime = Time.time + w.seconds;
 				return;
 			}
@@ -474,7 +476,8 @@ namespace UnityEngine
 				case WWW www: return www.isDone;
 				case Coroutine c: return c.done;
 				case AsyncOperation op: return op.isDone;
-				default: return true;
+				case WaitForEndOfFrame _: return true;
+				default: return Time.frameCount > r.yieldFrame; // null or 0: the next frame, not the one that yielded
 			}
 		}
 
