@@ -110,7 +110,7 @@ public class CameraTests
 		foreach (bool rift in new[] { true, false })
 		{
 			CameraManager.CurrentCameraMode = rift ? CameraManager.CameraMode.Oculus : CameraManager.CameraMode.Standard;
-			Host.Frames(2);
+			Host.Frames(3);
 			Assert.Equal(rift, hud.guiCamera.enabled);
 			Assert.Equal(rift, forScreen.activeSelf);
 			Host.Frame();
