@@ -1,6 +1,7 @@
 // The start: plays the engine's part for the game's scripts on the stand-in engine. It registers the
 // scenes, loads the start scene, runs frames in real time until the game quits or the frame count
-// given after --frames (default 600) is reached, and prints where the game ended up.
+// given after --frames (default 600) is reached, and prints where the game ended up (and the menu's
+// news line).
 using System;
 using System.Threading;
 using UnityEngine;
@@ -25,5 +26,7 @@ static class Program
 		Console.WriteLine("Loaded level: " + Application.loadedLevelName);
 		Console.WriteLine("Screen: " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full screen" : " windowed"));
 		Console.WriteLine("Camera mode: " + CameraManager.CurrentCameraMode);
+		Menu menu = (Menu)UnityEngine.Object.FindObjectOfType(typeof(Menu));
+		if (menu) Console.WriteLine("News line: " + menu.netTextLabel.text.Replace("\n", "\\n"));
 	}
 }

@@ -333,16 +333,29 @@ namespace UnityEngine
 	/// <summary>A real HTTP GET, started at once; it honours the standard http_proxy setting.</summary>
 	public class WWW
 	{
-		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = true });
+		static HttpClient client;
+		static string clientProxy;
 		readonly Task<(byte[], string)> request;
 
 		public WWW(string url)
 		{
 			this.url = url;
-			request = Fetch(url);
+			request = Fetch(Client(), url);
 		}
 
-		static async Task<(byte[], string)> Fetch(string url)
+		/// <summary>http_proxy is read at each request, so a proxy set after the first download applies.</summary>
+		static HttpClient Client()
+		{
+			string proxy = Environment.GetEnvironmentVariable("http_proxy");
+			if (client == null || proxy != clientProxy)
+			{
+				clientProxy = proxy;
+				client = new HttpClient(string.IsNullOrEmpty(proxy) ? new HttpClientHandler() : new HttpClientHandler { Proxy = new System.Net.WebProxy(proxy) });
+			}
+			return client;
+		}
+
+		static async Task<(byte[], string)> Fetch(HttpClient client, string url)
 		{
 			try
 			{
