@@ -11,6 +11,10 @@ public static class Play
 	{
 		Host.Reset();
 		Host.ThrowExceptions = true;
+		// Without the web services replacement (WebTests) the game's fixed hosts are not called:
+		// its requests go to a closed port on this machine.
+		if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("http_proxy")))
+			System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
 		MessageManager.callbacks.Clear();
 		ControlManager.controlMode = ControlManager.ControlMode.PC;
 		CameraManager.CurrentCameraMode = CameraManager.CameraMode.Standard;
