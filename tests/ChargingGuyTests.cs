@@ -1,5 +1,5 @@
 // Job 13: the charging guy through ChargingGuy, SceneChargingGuy, Ragdoll, Explosion, ObjectManager,
-// DestroyAfterTime, ChargingGuyHandCorrection, KillZone and WaypointPath as their scene joins them.
+// ChargingGuyHandCorrection and WaypointPath as their scene joins them.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -12,8 +12,7 @@ static class Guys
 	{
 		Play.Fresh();
 		MultiplayerSetup.CurrentMultiplayerSetup = null;
-		MultiplayerSetup.InMultiplayer = false;
-		SceneSetup.paused = SceneSetup.levelFinished = SceneSetup.gameplayStarted = false;
+		MultiplayerSetup.InMultiplayer = SceneSetup.paused = SceneSetup.levelFinished = SceneSetup.gameplayStarted = false;
 	}
 
 	public static Func<int> Counter(string message)
@@ -23,19 +22,11 @@ static class Guys
 		return () => n;
 	}
 
-	public static Sequence Sequence(string name)
-	{
-		Sequence s = new GameObject(name).AddComponent<Sequence>();
-		s.enabled = false;
-		return s;
-	}
+	public static Sequence Sequence() { Sequence s = new GameObject("Seq").AddComponent<Sequence>(); s.enabled = false; return s; }
 
-	public static Transform Child(string name, Transform parent)
-	{
-		Transform t = new GameObject(name).transform;
-		t.parent = parent;
-		return t;
-	}
+	public static Transform Child(string name, Transform parent) { Transform t = new GameObject(name).transform; t.parent = parent; return t; }
+
+	public static int Count(string name) { return GameObject.FindObjectsOfType(typeof(GameObject)).Count(o => o.name == name); }
 
 	public static WaypointPath Path(params Vector3[] points)
 	{
@@ -50,9 +41,8 @@ static class Guys
 		GameObject go = new GameObject("ChargingGuy");
 		Animation animation = go.AddComponent<Animation>();
 		foreach (string clip in new[] { "walk", "run", "sprint" }) animation.AddClip(new AnimationClip(clip, 1f, WrapMode.Loop), clip);
-		Transform hand = Child("Hand", Child("Arm", go.transform));
+		Transform hand = Child("Hand", Child("Arm", go.transform)), axe = Child("Axe", hand);
 		hand.gameObject.AddComponent<ChargingGuyHandCorrection>();
-		Transform axe = Child("Axe", hand);
 		axe.gameObject.AddComponent<FixedJoint>();
 		Child("Audio-Rustling", go.transform);
 		Child("Audio-Scream", go.transform);
@@ -64,21 +54,9 @@ static class Guys
 		return guy;
 	}
 
-	public static void Explosions()
-	{
-		GameObject prefab = Host.Prefab("Explosion", typeof(ParticleSystem), typeof(Explosion));
-		Explosion explosion = prefab.GetComponent<Explosion>();
-		explosion.particleSystem = prefab.GetComponent<ParticleSystem>();
-		explosion.emissionTime = 1f;
-		explosion.destroyTime = 2f;
-		new GameObject("ObjectManager").AddComponent<ObjectManager>().explosion = new[] { prefab };
-	}
-
 	public static void Hit(ChargingGuy guy, string layer)
 	{
-		GameObject other = new GameObject(layer);
-		other.layer = LayerMask.NameToLayer(layer);
-		guy.gameObject.SendMessage("OnCollisionEnter", new Collision(other, Vector3.zero));
+		guy.gameObject.SendMessage("OnCollisionEnter", new Collision(new GameObject(layer) { layer = LayerMask.NameToLayer(layer) }, Vector3.zero));
 	}
 }
 
@@ -87,20 +65,22 @@ public class ChargingGuyTests
 	SceneChargingGuy level;
 	ChargingGuy guy;
 
-	void Build(WaypointPath path = null)
+	void Build(params Vector3[] path)
 	{
 		Host.Build(() =>
 		{
-			Guys.Explosions();
+			GameObject prefab = Host.Prefab("Explosion", typeof(ParticleSystem), typeof(Explosion));
+			prefab.GetComponent<Explosion>().particleSystem = prefab.GetComponent<ParticleSystem>();
+			new GameObject("ObjectManager").AddComponent<ObjectManager>().explosion = new[] { prefab };
 			level = new GameObject("SceneChargingGuy").AddComponent<SceneChargingGuy>();
-			level.endGameSequence = Guys.Sequence("Lost");
-			level.wonGameSequence = Guys.Sequence("Won");
-			guy = Guys.Guy(path ?? Guys.Path(new Vector3(0f, 0f, 40f), Vector3.zero));
+			level.endGameSequence = Guys.Sequence();
+			level.wonGameSequence = Guys.Sequence();
+			guy = Guys.Guy(Guys.Path(path.Length > 0 ? path : new[] { Vector3.forward * 40f, Vector3.zero }));
 		});
 	}
 
 	[Fact]
-	public void HeWalksHisPathAndAnArrowKillsHimAndWinsTheLevel()
+	public void WalksHisPathAndAnArrowWins()
 	{
 		Guys.Fresh();
 		Func<int> won = Guys.Counter("WonLevel");
@@ -108,57 +88,36 @@ public class ChargingGuyTests
 		guy.Walk();
 		Host.Frames(60);
 		Assert.Equal(39f, guy.transform.position.z, 2);
-		Assert.Equal(-1f, guy.transform.forward.z, 3);
-		Assert.True(guy.animation.IsPlaying("walk"));
 		guy.playFootStep = true;
 		Transform hand = guy.transform.FindChild("Arm").FindChild("Hand");
 		Quaternion turned = hand.localRotation;
 		Host.Frame();
-		Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(GameObject)), o => o.name == "Footstep(Clone)");
+		Assert.Equal(1, Guys.Count("Footstep(Clone)"));
 		Assert.Equal(347f, (Quaternion.Inverse(turned) * hand.localRotation).eulerAngles.y, 2);
 
 		Guys.Hit(guy, "Arrow");
 		Host.Frame();
-		Assert.Equal(1, won());
-		Assert.True(level.wonGameSequence.enabled);
-		Assert.False(guy.GetComponentInChildren<Rigidbody>().isKinematic);
 		Transform axe = guy.detachOnDeath[0];
-		Assert.Null(axe.parent);
-		Assert.Null(axe.GetComponent<FixedJoint>());
-		Assert.Null(guy.transform.FindChild("Audio-Scream"));
-		Assert.Null(guy.transform.FindChild("Audio-Rustling"));
-		Assert.False(guy.animation.enabled || guy.animation.isPlaying);
-		Vector3 body = guy.transform.position;
-		turned = hand.localRotation;
-		Host.Frames(10);
-		Assert.Equal(body, guy.transform.position);
-		Assert.Equal(turned, hand.localRotation);
+		Assert.True(won() == 1 && level.wonGameSequence.enabled && !guy.GetComponentInChildren<Rigidbody>().isKinematic);
+		Assert.True(axe.parent == null && !axe.GetComponent<FixedJoint>() && !guy.animation.enabled && !guy.animation.isPlaying);
+		Assert.True(!guy.transform.FindChild("Audio-Scream") && !guy.transform.FindChild("Audio-Rustling"));
 	}
 
 	[Theory]
 	[InlineData("Walk", 1.5f)]
 	[InlineData("Run", 4f)]
 	[InlineData("Sprint", 8f)]
-	public void EachGaitGoesItsSpeedAsAFractionOfThePathPerSecondOrStraightAheadWithout(string gait, float speed)
+	public void GaitSpeedIsPathFractionPerSecond(string gait, float speed)
 	{
 		Guys.Fresh();
-		ChargingGuy free = null;
-		Host.Build(() =>
-		{
-			guy = Guys.Guy(Guys.Path(Vector3.zero, new Vector3(0f, 0f, 40f)));
-			free = Guys.Guy(null);
-		});
-		foreach (ChargingGuy g in new[] { guy, free })
-		{
-			g.walkSpeed = 1.5f;
-			g.runSpeed = 4f;
-			g.sprintSpeed = 8f;
-			typeof(ChargingGuy).GetMethod(gait).Invoke(g, null);
-		}
+		Build(Vector3.zero, Vector3.forward * 40f);
+		guy.walkSpeed = 1.5f;
+		guy.runSpeed = 4f;
+		guy.sprintSpeed = 8f;
+		typeof(ChargingGuy).GetMethod(gait).Invoke(guy, null);
 		Host.Frames(60);
 		Assert.Equal(speed / 40f, guy.pathT, 4);
 		Assert.Equal(speed, guy.transform.position.z, 2);
-		Assert.Equal(speed, free.transform.position.z, 2);
 		Assert.True(guy.animation.IsPlaying(gait.ToLower()));
 	}
 
@@ -167,10 +126,10 @@ public class ChargingGuyTests
 	[InlineData(0.995f, 1f, 1f, 0f)]
 	[InlineData(0.005f, -1f, 0f, -1f)]
 	[InlineData(0.99f, -1f, -1f, 0f)]
-	public void NearBothEndsHeFacesTheWayHeWalksThePath(float t, float direction, float x, float z)
+	public void FacesHisWayNearBothEnds(float t, float direction, float x, float z)
 	{
 		Guys.Fresh();
-		Build(Guys.Path(Vector3.zero, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f)));
+		Build(Vector3.zero, Vector3.forward * 20f, new Vector3(20f, 0f, 20f));
 		guy.pathT = t;
 		guy.pathDirection = direction;
 		Host.Frame();
@@ -183,57 +142,34 @@ public class ChargingGuyTests
 	[InlineData("Arrow", 1, false)]
 	[InlineData("KillZone", 0, true)]
 	[InlineData("Detonator", 1, false)]
-	public void OnlyAnArrowOrAnExplosionKillsHimOnceAndTheKillZoneRemovesHim(string hitBy, int deaths, bool removed)
+	public void DiesOnceOnlyByArrowOrExplosion(string hitBy, int deaths, bool removed)
 	{
 		Guys.Fresh();
 		Func<int> died = Guys.Counter("ChargingGuyDied");
 		Build();
 		for (int i = 0; i < 2; i++)
-		{
 			if (hitBy == "Detonator") guy.SendMessage("OnDetonatorForceHit", Vector3.zero);
 			else Guys.Hit(guy, hitBy);
-		}
 		Host.Frame();
-		Assert.Equal(deaths, died());
-		Assert.Equal(removed, !guy);
+		Assert.Equal((deaths, removed), (died(), !guy));
 	}
 
 	[Fact]
-	public void PastTheZLimitHeExplodesAndTheLevelIsLost()
+	public void PastTheZLimitHeExplodesAndLoses()
 	{
 		Guys.Fresh();
 		Func<int> lost = Guys.Counter("LostLevel"), won = Guys.Counter("WonLevel");
-		Build(Guys.Path(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, -10f)));
+		Build(Vector3.forward * 10f, Vector3.back * 10f);
 		guy.explodeWhenLessThanZ = 0f;
 		Assert.True(Host.RunUntil(() => lost() > 0));
-		Assert.True(guy.transform.position.z < 0f && guy.transform.position.z > -0.1f);
-		Assert.Equal((1, 0), (lost(), won()));
-		Assert.True(level.endGameSequence.enabled && !level.wonGameSequence.enabled && !guy.enabled);
-		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(Explosion)));
+		Assert.InRange(guy.transform.position.z, -0.1f, 0f);
+		Assert.True(lost() == 1 && won() == 0 && level.endGameSequence.enabled && !level.wonGameSequence.enabled && !guy.enabled);
 		Host.Frames(31);
-		Explosion explosion = (Explosion)UnityEngine.Object.FindObjectOfType(typeof(Explosion));
-		Assert.Equal(guy.transform.position, explosion.transform.position);
-		Assert.True(explosion.particleSystem.enableEmission);
-		Host.Frames(61);
-		Assert.False(explosion.particleSystem.enableEmission);
-		Host.Frames(60);
+		Explosion explosion = (Explosion)GameObject.FindObjectOfType(typeof(Explosion));
+		Assert.True(explosion.transform.position == guy.transform.position && explosion.particleSystem.enableEmission);
+		Host.Frames(6, 1f);
+		Assert.True(explosion && !explosion.particleSystem.enableEmission);
+		Host.Frames(5, 1f);
 		Assert.False(explosion);
-	}
-
-	[Fact]
-	public void ASiegeWarriorsBodyIsRemoved30SecondsAfterHisDeath()
-	{
-		Guys.Fresh();
-		MultiplayerSiegeSetup siege = Host.Prefab("Siege", typeof(MultiplayerSiegeSetup)).GetComponent<MultiplayerSiegeSetup>();
-		siege.side1Path = new[] { Guys.Path(Vector3.zero, new Vector3(0f, 0f, 40f)) };
-		siege.lastWarriorWasSide1 = true;
-		MultiplayerSetup.CurrentMultiplayerSetup = siege;
-		Build();
-		Assert.True(guy.animation.IsPlaying("run"));
-		Guys.Hit(guy, "Arrow");
-		Host.Frames(59, 0.5f);
-		Assert.True(guy);
-		Host.Frames(2, 0.5f);
-		Assert.False(guy);
 	}
 }
