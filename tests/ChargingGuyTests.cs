@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The charging-guy levels' objects, made as their scenes hold them.</summary>
+// The charging-guy levels' objects, made as their scenes hold them.
 static class Guys
 {
 	public static void Fresh()
@@ -35,7 +35,7 @@ static class Guys
 		return path;
 	}
 
-	/// <summary>A guy as his prefab holds him: gait clips, a ragdoll, an axe on a fixed joint, his sounds, a corrected hand.</summary>
+	// A guy as his prefab holds him: gait clips, ragdoll, an axe on a fixed joint, sounds, a corrected hand.
 	public static ChargingGuy Guy(WaypointPath path)
 	{
 		GameObject go = new GameObject("ChargingGuy");
@@ -133,8 +133,7 @@ public class ChargingGuyTests
 		guy.pathT = t;
 		guy.pathDirection = direction;
 		Host.Frame();
-		Assert.Equal(x, guy.transform.forward.x, 3);
-		Assert.Equal(z, guy.transform.forward.z, 3);
+		Assert.Equal(0f, Vector3.Distance(new Vector3(x, 0f, z), guy.transform.forward), 3);
 	}
 
 	[Theory]
