@@ -38,14 +38,19 @@ public class WaypointPath : MonoBehaviour
 	int GetSegment (ref float t)
 	{
 		float distance = Mathf.Clamp01 (t) * Length;
+		int last = 0;
 		for (int i = 1; i < waypoints.Length; i++) {
 			float segment = Vector3.Distance (waypoints[i - 1].position, waypoints[i].position);
-			if (segment > 0f && (distance <= segment || i == waypoints.Length - 1)) {
-				t = Mathf.Clamp01 (distance / segment);
+			if (segment <= 0f)
+				continue;
+			last = i;
+			if (distance <= segment) {
+				t = distance / segment;
 				return i;
 			}
 			distance -= segment;
 		}
-		return 0;
+		t = 1f;
+		return last;
 	}
 }
