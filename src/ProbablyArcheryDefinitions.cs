@@ -12,21 +12,27 @@ public static class ProbablyArcheryDefinitions
 
 	public static Material[] GetArmMaterial (int index)
 	{
-		return null;
+		if (index < 0 || index >= ArmMaterials.Length)
+			return null;
+		return ArmMaterials[index];
 	}
 
 	public static Material[] GetRandomArmMaterial ()
 	{
-		return null;
+		return GetArmMaterial (Random.Range (0, ArmMaterials.Length));
 	}
 
 	public static Material[] GetNextArmMaterial (Material current)
 	{
-		return null;
+		for (int i = 0; i < ArmMaterials.Length; i++) {
+			if (ArmMaterials[i][0] == current)
+				return ArmMaterials[(i + 1) % ArmMaterials.Length];
+		}
+		return GetArmMaterial (0);
 	}
 
 	public static string GetRandomDumbLevel ()
 	{
-		return string.Empty;
+		return DumbLevels[Random.Range (0, DumbLevels.Length)];
 	}
 }
