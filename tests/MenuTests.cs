@@ -97,6 +97,12 @@ public class MenuTests
 		menu.targetsButton.SendMessage("OnClick");
 		Host.Frame();
 		Assert.Equal("Targets", Application.loadedLevelName);
+		foreach (string level in ProbablyArcheryDefinitions.DumbLevels) Host.RegisterScene(level, () => { });
+		Application.LoadLevel("Menu");
+		Host.Frame();
+		((Menu)Object.FindObjectOfType(typeof(Menu))).transform.parent.FindChild("DumbStart").gameObject.SendMessage("OnClick");
+		Host.Frame();
+		Assert.Contains(Application.loadedLevelName, ProbablyArcheryDefinitions.DumbLevels);
 	}
 
 	[Fact]

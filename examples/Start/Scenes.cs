@@ -81,6 +81,7 @@ public static class Scenes
 
 		Transform ui = Make("UI Root").transform;
 		Menu menu = Make("Menu", ui).AddComponent<Menu>();
+		ProbablyArcheryDefinitions.DumbLevels = new[] { "Targets", "ChargingGuy", "Hangman", "Horde", "Space", "Rambo", "Moon", "WTell" };
 		menu.isMainMenu = true;
 		menu.windowCheckbox = Widget<UICheckbox>("Windowed", ui);
 		menu.ssaoCheckbox = Widget<UICheckbox>("SSAO", ui);
@@ -111,7 +112,7 @@ public static class Scenes
 		menu.aButton = Make("A Prompt", ui);
 		menu.riftButton = Make("DisableRift", ui);
 		foreach (GameObject button in new[] { menu.targetsButton, menu.wtellButton, menu.BerserkerButton, menu.ramboButton, menu.hordeButton,
-			menu.moonButton, menu.hangmanButton, menu.spaceButton, menu.quitButton, menu.steamButton, menu.riftButton, Make("Multiplayer", ui) })
+			menu.moonButton, menu.hangmanButton, menu.spaceButton, menu.quitButton, menu.steamButton, menu.riftButton, Make("Multiplayer", ui), Make("DumbStart", ui) })
 			Send(button, menu.gameObject, button.name);
 		Send(menu.optionsButton, menu.gameObject, "OptionButton");
 		Send(menu.optionsBackButton, menu.gameObject, "OptionBackButton");
