@@ -385,7 +385,7 @@ namespace UnityEngine
 			return m == null ? null : Invoke(c, m, new object[] { arg }, arg != null);
 		}
 
-		static object Invoke(Component c, MethodInfo m, object[] args, bool hasArg)
+		internal static object Invoke(Component c, MethodInfo m, object[] args, bool hasArg)
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			object[] pass = ps.Length == 0 ? null : ps.Length == args.Length ? args : new object[] { hasArg ? args[0] : null };
