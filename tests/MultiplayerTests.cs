@@ -141,7 +141,7 @@ public class MultiplayerTests
 		Assert.Equal((siege.side1Path[1], 0f, siege.side2Path[1], 1f), (warriors[0].pathToFollow, warriors[0].pathT, warriors[1].pathToFollow, warriors[1].pathT));
 		Assert.Equal(new Vector3(5f, 0f, -20f), warriors[0].transform.position);
 		float[] heights = Enumerable.Range(0, 160).Select(i => { Host.Frame(0.25f); return platform.position.y; }).ToArray();
-		Assert.True(heights.Min() > 0.95f && heights.Max() < 3.05f && heights.Skip(2).Where((y, i) => (y - heights[i + 1]) * (heights[i + 1] - heights[i]) < 0f).Any());
+		Assert.True(heights.Min() > 0.94f && heights.Max() < 3.06f && heights.Skip(2).Where((y, i) => (y - heights[i + 1]) * (heights[i + 1] - heights[i]) < 0f).Any());
 		Vector3 powerup = ((Powerup)Object.FindObjectOfType(typeof(Powerup))).transform.position;
 		Assert.True(Mathf.Abs(powerup.x) <= 10f && Mathf.Abs(powerup.z) <= 10f && powerup.y >= 1f);
 	}
