@@ -63,6 +63,8 @@ public class StartupTests
 			Assert.Contains("Loaded level: Menu", output);
 			Assert.Contains("Screen: 1280x800 full screen", output);
 			Assert.Contains("Camera mode: Oculus", output);
+			Assert.Contains("Camera object OVRCameraController: on", output);
+			Assert.Contains("Camera object StandardCamera: off", output);
 		}
 	}
 }

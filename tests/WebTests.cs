@@ -102,7 +102,7 @@ public class WebTests : IClassFixture<WebServices>
 	}
 
 	[Fact]
-	public void StartUpSendsTheHitAndTheStatLine()
+	public void StartUpAndQuittingSendTheirHitsAndStatLines()
 	{
 		web.Clear();
 		Play.Start();
@@ -110,6 +110,8 @@ public class WebTests : IClassFixture<WebServices>
 		foreach (string part in new[] { "utmac=UA-XXXXXXXX-X", "utmhn=127.0.0.1", "utmp=StartScene", "utme=5(Start-Linux*Standard*1.0.1)(2)", "utmt=event" })
 			Assert.Contains(part, hit);
 		web.Await("stat line version=1.0.1 user=" + Analytics.Username + " event=Start-Linux value=Standard number=2");
+		Host.Quit();
+		web.Await("event=Closing");
 	}
 
 	[Fact]
