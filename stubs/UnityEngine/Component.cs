@@ -17,7 +17,6 @@ namespace UnityEngine
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
@@ -52,10 +51,8 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 	}
 
 	public enum Space { World = 0, Self = 1 }
@@ -71,7 +68,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return position0; } set { position0 = value; } }
 		public Quaternion localRotation { get { return rotation0; } set { rotation0 = value; } }
 		public Vector3 localScale { get { return scale0; } set { scale0 = value; } }
-		public Vector3 localEulerAngles { get { return rotation0.eulerAngles; } set { rotation0 = Quaternion.Euler(value); } }
 
 		public Transform parent
 		{
@@ -95,8 +91,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
 		public Matrix4x4 localToWorldMatrix
@@ -121,8 +115,6 @@ namespace UnityEngine
 			get { return parentTransform == null ? rotation0 : parentTransform.rotation * rotation0; }
 			set { rotation0 = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
-
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale
 		{
@@ -156,15 +148,11 @@ namespace UnityEngine
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
 
-		public void Translate(Vector3 translation) { position0 += rotation0 * translation; }
-
 		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 direction = worldPosition - position;
 			if (direction.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(direction, Vector3.up);
 		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		/// <summary>A direct child by name, or a path of names separated by '/'.</summary>
 		public Transform FindChild(string childName)
@@ -180,7 +168,5 @@ namespace UnityEngine
 			}
 			return current;
 		}
-
-		public Transform Find(string childName) { return FindChild(childName); }
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public Vector3 centerOfMass { get; set; }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
@@ -41,7 +40,6 @@ namespace UnityEngine
 	{
 		public float breakForce { get; set; } = float.PositiveInfinity;
 		public float breakTorque { get; set; } = float.PositiveInfinity;
-		public Rigidbody connectedBody { get; set; }
 	}
 
 	public class FixedJoint : Joint { }
@@ -51,7 +49,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 	}
 
 	public class AudioClip : Object
@@ -70,7 +67,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool mute { get; set; }
-		public bool loop { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public int priority { get; set; } = 128;
 		public float time { get; set; }
@@ -98,18 +94,14 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		T Get<T>(string property) { return properties.TryGetValue(property, out object v) && v is T t ? t : default(T); }
 		public void SetColor(string property, Color value) { properties[property] = value; }
-		public Color GetColor(string property) { return Get<Color>(property); }
 		public void SetTexture(string property, Texture value) { properties[property] = value; }
 		public Texture GetTexture(string property) { return Get<Texture>(property); }
 		public void SetVector(string property, Vector4 value) { properties[property] = value; }
 		public Vector4 GetVector(string property) { return Get<Vector4>(property); }
-		public void SetFloat(string property, float value) { properties[property] = value; }
-		public float GetFloat(string property) { return Get<float>(property); }
 		public bool SetPass(int pass) { Graphics.Record("Material.SetPass", this, pass); return true; }
 	}
 
@@ -160,7 +152,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class TextMesh : Component
@@ -251,7 +242,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -307,7 +297,6 @@ namespace UnityEngine
 		internal bool fadingOut;
 
 		public string name { get; internal set; }
-		public AnimationClip clip { get { return clipData; } }
 		public bool enabled { get; set; }
 		public float weight { get; set; }
 		public WrapMode wrapMode { get; set; }
@@ -347,8 +336,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-
-		public bool Play() { return clip != null && Play(clip.name); }
 
 		/// <summary>Plays the state and stops the others of its layer; a state already playing is not rewound.</summary>
 		public bool Play(string name)

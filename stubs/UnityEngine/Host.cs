@@ -178,7 +178,6 @@ namespace UnityEngine
 			foreach (Behaviour b in Live().Where(b => b.started).ToList()) if (IsLive(b)) Call(b, "OnGUI");
 			RunRoutines(w => w is WaitForEndOfFrame);
 			EndOfFrame();
-			Input.EndFrame();
 		}
 
 		static void Render()
@@ -497,8 +496,6 @@ namespace UnityEngine
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string methodName) { invokes.RemoveAll(i => i.owner == owner && i.methodName == methodName); }
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName) { return invokes.Any(i => i.owner == owner && i.methodName == methodName); }
 
 		static void RunInvokes()
 		{

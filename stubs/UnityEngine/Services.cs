@@ -83,8 +83,6 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, float> a in axes) axesBefore[a.Key] = a.Value;
 		}
 
-		internal static void EndFrame() { }
-
 		internal static void Reset()
 		{
 			keys.Clear(); keysBefore.Clear(); keysThen.Clear();
@@ -97,13 +95,10 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) { return Value(axesBefore, axisName); }
 		public static bool GetButton(string buttonName) { return Value(axesBefore, buttonName) != 0f; }
 		public static bool GetButtonDown(string buttonName) { return GetButton(buttonName) && Value(axesThen, buttonName) == 0f; }
-		public static bool GetButtonUp(string buttonName) { return !GetButton(buttonName) && Value(axesThen, buttonName) != 0f; }
 		public static bool GetKey(KeyCode key) { return keysBefore.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysBefore.Contains(key) && !keysThen.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !keysBefore.Contains(key) && keysThen.Contains(key); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 	}
 
 	public static class Application
@@ -145,8 +140,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
 		public static void DeleteAll() { prefs.Clear(); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void Save() { }
 		public static void SetInt(string key, int value) { prefs[key] = value; }
 		public static void SetFloat(string key, float value) { prefs[key] = value; }
 		public static void SetString(string key, string value) { prefs[key] = value; }
@@ -203,7 +196,6 @@ namespace UnityEngine
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
 		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogError(object message) { Write("Error: " + message); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { Graphics.Record("Debug.DrawLine", start, end, color); }
 	}
 
 	public static class QualitySettings
@@ -214,9 +206,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; set; }
 	}
 
 	public struct ContactPoint
@@ -246,9 +235,6 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject { get; }
-		public Transform transform { get { return gameObject.transform; } }
-		public Collider collider { get { return gameObject.collider; } }
-		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Vector3 relativeVelocity { get; }
 		public ContactPoint[] contacts { get; }
 	}
@@ -295,8 +281,6 @@ namespace UnityEngine
 	public static class GL
 	{
 		public const int LINES = 1;
-		public const int TRIANGLES = 4;
-		public const int QUADS = 7;
 		public static void Begin(int mode) { Graphics.Record("GL.Begin", mode); }
 		public static void End() { Graphics.Record("GL.End"); }
 		public static void Vertex(Vector3 v) { Graphics.Record("GL.Vertex", v); }
