@@ -62,7 +62,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>(), keysThen = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly Dictionary<string, float> axesBefore = new Dictionary<string, float>(), axesThen = new Dictionary<string, float>();
-		static readonly HashSet<string> usedAxes = new HashSet<string>();
 		public static Vector3 mousePosition;
 
 		/// <summary>The host presses or lets go of a key (mouse buttons are Mouse0..Mouse6).</summary>
