@@ -218,10 +218,7 @@ public class ArcherTests
 		Scene();
 		Host.Frame();
 		Assert.Equal((skins[1][1], 8), (archer.armsRenderer.sharedMaterials[1], archer.armsRenderer.gameObject.layer));
-		Input.SetKey(KeyCode.I, true);
-		Host.Frame();
-		Input.SetKey(KeyCode.I, false);
-		Host.Frame();
+		Play.Press(KeyCode.I);
 		Assert.Equal(skins[2], archer.armsRenderer.sharedMaterials);
 		Input.SetAxis("Fire1", 1f);
 		Assert.True(Host.RunUntil(() => archer.hasArrow));

@@ -52,10 +52,7 @@ public class CameraTests
 
 		OVRCameraController headset = rig.GetComponent<OVRCameraController>();
 		headset.orientation = Quaternion.Euler(0f, 30f, 0f);
-		Input.SetKey(KeyCode.R, true);
-		Host.Frame();
-		Input.SetKey(KeyCode.R, false);
-		Host.Frame();
+		Play.Press(KeyCode.R);
 		Assert.True(headset.orientation == Quaternion.identity);
 
 		Transform eye = null;

@@ -48,13 +48,6 @@ public class LevelFlowTests
 		Host.Frame();
 	}
 
-	static void Tap(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Host.Frame();
-		Input.SetKey(key, false);
-		Host.Frame(); // GetKeyUp holds in this frame
-	}
 
 	[Fact]
 	public void LevelStartsFinishesRestartsAndLeavesForTheMenu()
@@ -72,7 +65,7 @@ public class LevelFlowTests
 		MessageManager.SendMessage("WonLevel");
 		Assert.True(SceneSetup.levelFinished && won.activeSelf && !hud.activeSelf);
 		SceneSetup first = setup;
-		Tap(KeyCode.Backspace);
+		Play.Press(KeyCode.Backspace);
 		Assert.True(!first && setup && hud.activeSelf && !SceneSetup.levelFinished);
 		MessageManager.SendMessage("LostLevel");
 		setup.ButtonMenu();
@@ -84,13 +77,13 @@ public class LevelFlowTests
 	public void PauseStopsScaledTimeAndMovesTheCameraAFrameLaterUntilResumed()
 	{
 		StartLevel();
-		Tap(KeyCode.Escape);
+		Play.Press(KeyCode.Escape);
 		float time = Time.time;
 		Assert.True(Time.timeScale == 0f && pauseMenu.activeSelf && !cloth.enabled);
 		Assert.Equal(playPose, CameraManager.CameraBase.position);
 		Host.Frames(5);
 		Assert.True(Time.time == time && CameraManager.CameraBase.position == pausePose);
-		Tap(KeyCode.Escape);
+		Play.Press(KeyCode.Escape);
 		Assert.False(SceneSetup.paused || pauseMenu.activeSelf || !cloth.enabled);
 		Assert.Equal(playPose, CameraManager.CameraBase.position);
 	}
@@ -100,9 +93,9 @@ public class LevelFlowTests
 	{
 		StartLevel();
 		MessageManager.SendMessage("WonLevel");
-		Tap(KeyCode.Escape);
+		Play.Press(KeyCode.Escape);
 		Assert.True(!SceneSetup.paused && Time.timeScale == 1f);
-		Tap(KeyCode.Return);
+		Play.Press(KeyCode.Return);
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 
@@ -114,10 +107,10 @@ public class LevelFlowTests
 		Host.Frames(2);
 		Assert.Equal(2.5f, Time.timeScale);
 		Input.SetKey(KeyCode.RightArrow, true);
-		Tap(KeyCode.Escape);
+		Play.Press(KeyCode.Escape);
 		Host.Frame();
 		Assert.Equal(0f, Time.timeScale);
-		Tap(KeyCode.Escape);
+		Play.Press(KeyCode.Escape);
 		Assert.Equal(5f, Time.timeScale);
 	}
 

@@ -22,13 +22,6 @@ public class MenuTests
 		Host.Frames(frames);
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Host.Frame();
-		Input.SetKey(key, false);
-		Host.Frame();
-	}
 
 	static UIPopupList Popup(Menu menu) { return menu.resolutionPopup; }
 
@@ -143,7 +136,7 @@ public class MenuTests
 	public void OptionRowsWrapBothWaysAndRowFiveNudgesTheSlider()
 	{
 		Menu menu = StartMenu(Pad.GamePad);
-		Press(KeyCode.Joystick1Button2);
+		Play.Press(KeyCode.Joystick1Button2);
 		Assert.True(Menu.showingOptions);
 		Assert.Same(Popup(menu).gameObject, UICamera.selectedObject);
 		Stick(0f, 1f, 3);
@@ -160,14 +153,14 @@ public class MenuTests
 	public void GamepadOpensThePopupWithAMovesItWithTheStickAndCommitsWithB()
 	{
 		Menu menu = StartMenu(Pad.GamePad);
-		Press(KeyCode.Joystick1Button2);
-		Press(KeyCode.Joystick1Button0);
+		Play.Press(KeyCode.Joystick1Button2);
+		Play.Press(KeyCode.Joystick1Button0);
 		Assert.True(Popup(menu).isOpen);
 		Assert.True(menu.popupBackSprite.activeSelf);
 		Stick(0f, -1f);
 		Stick(0f, 0f);
 		Assert.Equal((1920, 1080), (Screen.width, Screen.height));
-		Press(KeyCode.Joystick1Button1);
+		Play.Press(KeyCode.Joystick1Button1);
 		Assert.False(Popup(menu).isOpen);
 		Assert.False(menu.popupBackSprite.activeSelf);
 		Assert.Equal((1024, 768, true), (Screen.width, Screen.height, Screen.fullScreen));

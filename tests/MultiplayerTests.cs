@@ -35,10 +35,7 @@ public class MultiplayerTests
 	public void LeavingTheChannelReturnsToTheMenuAndDisconnectStopsTheHostedServer(bool disconnect)
 	{
 		HostFromMenu();
-		Input.SetKey(KeyCode.V, true);
-		Host.Frame();
-		Input.SetKey(KeyCode.V, false);
-		Host.Frame();
+		Play.Press(KeyCode.V);
 		Assert.Equal("Multiplayer-MOBA", Application.loadedLevelName);
 		if (disconnect) NetworkManager.Disconnect();
 		else TNManager.Disconnect();

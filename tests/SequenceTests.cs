@@ -143,10 +143,7 @@ public class SequenceTests
 		Run(wait);
 		foreach (KeyCode key in new[] { KeyCode.N, KeyCode.Space }) {
 			Assert.False(wait.actionComplete);
-			Input.SetKey(key, true);
-			Host.Frame();
-			Input.SetKey(key, false);
-			Host.Frame();
+			Play.Press(key);
 		}
 		Assert.True(wait.actionComplete);
 	}

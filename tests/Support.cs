@@ -20,6 +20,15 @@ public static class Play
 		CameraManager.CurrentCameraMode = CameraManager.CameraMode.Standard;
 	}
 
+	/// <summary>Presses a key for one frame and lets go of it for the next, where its KeyUp holds.</summary>
+	public static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Host.Frame();
+		Input.SetKey(key, false);
+		Host.Frame();
+	}
+
 	/// <summary>Starts the start example's scenes the way the start does.</summary>
 	public static void Start(int frames = 2)
 	{
