@@ -563,5 +563,6 @@ public class Menu : MonoBehaviour
 	{
 		// Switching to Standard makes HUDLookAtForRift restore its starting rotation.
 		CameraManager.CurrentCameraMode = CameraManager.CameraMode.Standard;
+		CameraManager.ActivateCamera();
 	}
 }

@@ -82,6 +82,7 @@ public class NetworkManager : MonoBehaviour
 	
 	void OnNetworkConnect (bool success, string message)
 	{
+		attemptingConnection = false;
 		if (success)
 		{
 			Debug.Log("Connected to server");
@@ -104,8 +105,8 @@ public class NetworkManager : MonoBehaviour
 		if (!success)
 		{
 			Debug.LogWarning("Failed to retrieve server list");
+			return;
 		}
-		// Assigned even on failure, so the list shows whatever the callback passed.
 		serverList = servers;
 	}
 	

@@ -75,6 +75,8 @@ public class CameraTests
 		bool rift = mode == CameraManager.CameraMode.Oculus;
 		Assert.Equal(rift, Object.FindObjectOfType(typeof(OVRCameraController)) != null);
 		Assert.Equal(!rift, Camera.main != null);
+		((Menu)Object.FindObjectOfType(typeof(Menu))).riftButton.SendMessage("OnClick");
+		Assert.True(Camera.main != null && Object.FindObjectOfType(typeof(OVRCameraController)) == null);
 	}
 
 	[Theory]

@@ -130,6 +130,7 @@ public class MenuTests
 		Stick(x, y);
 		Assert.Equal(selected, UICamera.selectedObject ? UICamera.selectedObject.name : null);
 		Assert.Equal(selected != null, menu.aButton.activeSelf);
+		if (selected != null) Assert.Same(UICamera.selectedObject.transform, menu.aButton.transform.parent);
 	}
 
 	[Fact]

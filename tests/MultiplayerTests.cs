@@ -59,6 +59,7 @@ public class MultiplayerTests
 		Host.Frames(2);
 		Assert.Equal(("Menu", false), (Application.loadedLevelName, TNManager.isConnected));
 		Assert.Contains("Warning: Failed to connect to server", Host.Logs);
+		Assert.Contains("Far : " + ip + " :  :  : 0/0", Host.Draws.Select(d => d.args[0]));
 	}
 
 	[Theory]

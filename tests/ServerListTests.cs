@@ -44,6 +44,12 @@ public class ServerListTests : IClassFixture<WebServices>, IDisposable
 		web.Await("updated ");
 		Host.Click("Refresh Server List");
 		Assert.True(Host.RunUntil(() => Buttons().Contains("Test Server : 127.0.0.1 : Siege : Map1 : 1/2")));
+		// A failed refresh keeps the last list.
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
+		Host.Click("Refresh Server List");
+		Assert.True(Host.RunUntil(() => Host.Logs.Contains("Warning: Failed to retrieve server list")));
+		Host.Frame();
+		Assert.Contains("Refresh Server List", Buttons());
 		Assert.Single(Buttons(), b => b.StartsWith("Test Server"));
 	}
 

@@ -109,7 +109,7 @@ public static class Scenes
 		menu.optionsBackButton = Make("Back", ui);
 		menu.quitButton = Make("Exit", ui);
 		menu.steamButton = Make("Greenlight", ui);
-		menu.aButton = Make("A Prompt", ui);
+		menu.aButton = Make("A Prompt", menu.targetsButton.transform);
 		menu.riftButton = Make("DisableRift", ui);
 		foreach (GameObject button in new[] { menu.targetsButton, menu.wtellButton, menu.BerserkerButton, menu.ramboButton, menu.hordeButton,
 			menu.moonButton, menu.hangmanButton, menu.spaceButton, menu.quitButton, menu.steamButton, menu.riftButton, Make("Multiplayer", ui), Make("DumbStart", ui) })
