@@ -108,11 +108,11 @@ public class BodyJoint : MonoBehaviour {
 			localRotationAxisY.z = 0.0f;
 			localRotationAxisY.Normalize();
 
-			float xRightDot = Vector3.Dot (localRotationAxisX, parentArcher.thisTransform.right);
-			float xUpDot = Vector3.Dot (localRotationAxisX, parentArcher.thisTransform.up);
+			float xRightDot = Vector3.Dot (localRotationAxisX, Vector3.right);
+			float xUpDot = Vector3.Dot (localRotationAxisX, Vector3.up);
 			
-			float yRightDot = Vector3.Dot (localRotationAxisY, parentArcher.thisTransform.right);
-			float yUpDot = Vector3.Dot (localRotationAxisY, parentArcher.thisTransform.up);
+			float yRightDot = Vector3.Dot (localRotationAxisY, Vector3.right);
+			float yUpDot = Vector3.Dot (localRotationAxisY, Vector3.up);
 			
 			currentRotationX += ((inputY * xRightDot) + (inputX * xUpDot)) * rotationXMoveSpeed * Time.deltaTime;
 			currentRotationX = Mathf.Clamp (currentRotationX, minRotationXAngle, maxRotationXAngle);

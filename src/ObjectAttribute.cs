@@ -26,7 +26,7 @@ public class ObjectAttribute
 
 	public GameObject ValueAsGameObject () { return Value() as GameObject; }
 	public string ValueAsString () { return Value() as string; }
-	public float ValueAsFloat () { object v = Value(); return v is float ? (float)v : 0f; }
+	public float ValueAsFloat () { object v = Value(); return v is float ? (float)v : v is int ? (int)v : 0f; }
 	public bool ValueAsBool () { object v = Value(); return v is bool && (bool)v; }
-	public int ValueAsInt () { object v = Value(); return v is int ? (int)v : 0; }
+	public int ValueAsInt () { object v = Value(); return v is int ? (int)v : v is float ? (int)(float)v : 0; }
 }

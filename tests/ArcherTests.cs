@@ -200,9 +200,13 @@ public class ArcherTests
 	[InlineData(RightArm | Wrist, Normal, 45f)]
 	[InlineData(RightArm | ShoulderMove, Normal, 0f)]
 	[InlineData(RightArm | Wrist, GettingArrow, 0f)]
-	public void AJointMovesOnlyWithItsFlagsAndActivityAndStopsAtItsLimit(Archer.ControlState states, Archer.ActivityState activity, float angle)
+	[InlineData(RightArm | Wrist, Normal, 45f, 180f)]
+	public void AJointMovesOnlyWithItsFlagsAndActivityAndStopsAtItsLimit(Archer.ControlState states, Archer.ActivityState activity, float angle, float facing = 0f)
 	{
 		Scene();
+		// Screen-relative, the joint turns the same way on screen whichever way the archer faces.
+		JointOf("RightWrist").moveScreenRelative = true;
+		archer.transform.rotation = Quaternion.Euler(0f, facing, 0f);
 		SceneSetup.gameplayStarted = false;
 		archer.gameObject.AddComponent<BodyJointsUpdater>();
 		archer.controlStatesRight = states;

@@ -91,19 +91,22 @@ public class SequenceTests
 	}
 
 	[Fact]
-	public void BlendWaitsAFadeTimeTakenFromAnotherActionsOutput()
+	public void BlendWaitsAFadeTimeAndWeightTakenFromOtherActionsOutputs()
 	{
 		Play.Fresh();
+		Host.Frames(9);
 		GameObject go = Animated("Wave", 1f, WrapMode.Loop);
 		SeqAct_AnimationInfo info = Act<SeqAct_AnimationInfo>(go, "Wave");
-		SeqAct_BlendAnimation blend = Act<SeqAct_BlendAnimation>(go, "Wave", 0.5f);
+		SeqAct_BlendAnimation blend = Act<SeqAct_BlendAnimation>(go, "Wave");
 		blend.actionArgs[3].inputAction = info;
+		// The weight is the frame count, an int in a FLOAT output.
+		(blend.actionArgs[2].inputAction, blend.actionArgs[2].inputIndex) = (Act<SeqAct_TimeValues>(), 4);
 		Run(info, blend);
 		Host.Frames(4, 0.25f);
 		Assert.False(blend.actionComplete);
 		Host.Frame(0.25f);
 		Assert.True(blend.actionComplete);
-		Assert.Equal(0.5f, go.animation["Wave"].weight);
+		Assert.Equal(Time.frameCount - 4, go.animation["Wave"].weight);
 	}
 
 	[Fact]
