@@ -168,8 +168,9 @@ public class Arrow : MonoBehaviour
 		}
 		else
 		{
-			hitPoint = collisionInfo.contacts[0].point;
-			hitObject = collisionInfo.contacts[0].otherCollider.gameObject;
+			// No contacts: the arrow's tip stands for the hit point.
+			hitPoint = thisTransform.TransformPoint(Vector3.forward * arrowLength);
+			hitObject = collisionInfo.gameObject;
 		}
 
 		Vector3 normalSurfaceVelocity = previousVelocity.normalized;
@@ -252,11 +253,11 @@ public class Arrow : MonoBehaviour
 	{
 		Gizmos.color= Color.red;
 
-		Gizmos.DrawCube(transform.InverseTransformPoint(centerOfMass), new Vector3(0.05f,0.05f,0.05f));
+		Gizmos.DrawCube(transform.TransformPoint(centerOfMass), new Vector3(0.05f,0.05f,0.05f));
 		
 		Gizmos.color = Color.blue;
 		
-		Gizmos.DrawCube(transform.InverseTransformPoint(Vector3.forward*arrowLength), new Vector3(0.05f,0.05f,0.05f));
+		Gizmos.DrawCube(transform.TransformPoint(Vector3.forward*arrowLength), new Vector3(0.05f,0.05f,0.05f));
 	}
 
 

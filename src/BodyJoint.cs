@@ -44,7 +44,7 @@ public class BodyJoint : MonoBehaviour {
 	
 	private Transform thisTransform;
 
-	void OnEnable () {
+	void Awake () {
 		thisTransform = transform;
 		originalLocalRotation = thisTransform.localRotation;
 	}
@@ -194,7 +194,7 @@ public class BodyJoint : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Rebuilds from the enabled-time rotation so angles are absolute, not added to the last frame;
+	/// Rebuilds from the rotation the joint woke with so angles are absolute, not added to the last frame;
 	/// X is applied before Y.
 	/// </summary>
 	public void SetRotations() {

@@ -38,16 +38,18 @@ public class CameraShake : MonoBehaviour {
   
   void Update()
   {
-  	// Only the move timer is tested, so the rotation direction is re-rolled on the same schedule
-  	// and rotationDurationRange has no effect of its own.
+  	// The move and rotation directions are each re-rolled on their own timer.
   	if ( currentDirectionTimeLeft <= 0.0f )
 	{
 		currentDirectionTimeLeft = Random.Range( moveDirectionDurationRange.x, moveDirectionDurationRange.y );
-		currentRotationTimeLeft = Random.Range( rotationDurationRange.x, rotationDurationRange.y );
 
 		// Each axis of a unit-sphere direction is in [-1,1], so one frame moves at most
 		// moveSpeedRange.y * deltaTime per axis.
 		currentDirection = Random.onUnitSphere;
+	}
+  	if ( currentRotationTimeLeft <= 0.0f )
+	{
+		currentRotationTimeLeft = Random.Range( rotationDurationRange.x, rotationDurationRange.y );
 		currentRotation = Random.onUnitSphere;
 	}
 

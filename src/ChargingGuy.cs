@@ -214,15 +214,17 @@ public class ChargingGuy : MonoBehaviour {
 			if(pathDirection == 1.0f && pathT == 1.0f || pathDirection == -1.0f && pathT == 0.0f) {
 				if(TNManager.isHosting) {
 					DeleteObject();
+					// Stops Update until the destroy arrives, so one warrior damages the side once.
+					enabled = false;
 					MultiplayerSiegeSetup.DamageSide(side1);
 				}
 			}
 		}
 		
 		RaycastHit hit;
-		// Casts from 10 above to 10 below to snap to ground on groundLayerMask; no hit keeps the
-		// path height.
-		if(Physics.Raycast(thisTransform.position + (Vector3.up * 10.0f), -Vector3.up, out hit, 20.0f, groundLayerMask)) {
+		// With snapToGround, casts from 10 above to 10 below to snap to ground on groundLayerMask; no
+		// hit keeps the path height.
+		if(snapToGround && Physics.Raycast(thisTransform.position + (Vector3.up * 10.0f), -Vector3.up, out hit, 20.0f, groundLayerMask)) {
 			thisTransform.position = hit.point;
 		}
 

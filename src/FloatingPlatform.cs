@@ -15,6 +15,7 @@ public class FloatingPlatform : MonoBehaviour {
 	float moveSpeed;
 	public Vector2 moveDistanceRange = new Vector2 (1f, 3f);
 	float moveDistance;
+	float startHeight;
 	
 	Vector3 moveDirection = Vector3.up;
 	
@@ -37,15 +38,16 @@ public class FloatingPlatform : MonoBehaviour {
 	}
 	
 	void Start () {
-		NewMoveTarget ();
+		startHeight = thisTransform.position.y;
+		if (TNManager.isHosting)
+			NewMoveTarget ();
 	}
 	
 	void Update () {
 		if (TNManager.isHosting) {
-			// The turning height is an absolute world y, not an offset, so a platform placed
-			// outside the distance range turns on its first frame.
-			if (moveDirection.y < 0f && thisTransform.position.y < moveDistance ||
-				moveDirection.y > 0f && thisTransform.position.y > moveDistance) {
+			// The turning height is moveDistance above the height the platform started at.
+			if (moveDirection.y < 0f && thisTransform.position.y < startHeight + moveDistance ||
+				moveDirection.y > 0f && thisTransform.position.y > startHeight + moveDistance) {
 				// Change direction
 				moveDirection.y = -moveDirection.y;
 				
@@ -66,24 +68,23 @@ public class FloatingPlatform : MonoBehaviour {
 				
 				// OthersSaved keeps the latest state stored so late joiners get the current
 				// position.
-				tnObject.SendQuickly (TNetRFC_SyncMovement, Target.OthersSaved, new object[] {moveDirection.y, moveDistance, thisTransform.position.y});
+				tnObject.SendQuickly (TNetRFC_SyncMovement, Target.OthersSaved, new object[] {moveDirection.y, moveDistance, thisTransform.position.y, moveSpeed});
 			}
 		}
 	}
 	
 	void NewMoveTarget () {
-		// Speed is rolled only locally and never sent, so clients keep whatever speed they rolled
-		// themselves.
 		moveSpeed = Random.Range (moveSpeedRange.x, moveSpeedRange.y);
 		moveDistance = Random.Range (moveDistanceRange.x, moveDistanceRange.y);
 		
-		tnObject.Send (TNetRFC_SyncMovement, Target.OthersSaved, new object[] {moveDirection.y, moveDistance, thisTransform.position.y});
+		tnObject.Send (TNetRFC_SyncMovement, Target.OthersSaved, new object[] {moveDirection.y, moveDistance, thisTransform.position.y, moveSpeed});
 	}
 	
 	[RFC (TNetRFC_SyncMovement)]
-	void SyncMovement (float direction, float distance, float positionY) {
+	void SyncMovement (float direction, float distance, float positionY, float speed) {
 		thisTransform.position = new Vector3 (thisTransform.position.x, positionY, thisTransform.position.z);
 		moveDirection.y = direction;
 		moveDistance = distance; 
+		moveSpeed = speed;
 	}
 }

@@ -55,6 +55,7 @@ public class HangmanHUD : MonoBehaviour
 		{
 			previousCameraWidth = (float)currentCamera.pixelWidth;
 			CalculateConstants();
+			SetupQuadTransform();
 		}
 	}
 	
@@ -69,7 +70,7 @@ public class HangmanHUD : MonoBehaviour
 		scaleX = bottomRight.x - topLeft.x;
 		scaleY = topLeft.y - bottomRight.y;
 		centerX = topLeft.x + (bottomRight.x - topLeft.x) * 0.5f;
-		localPosition.y = topLeft.y + (topLeft.y - bottomRight.y) * 0.5f;
+		localPosition.y = topLeft.y - (topLeft.y - bottomRight.y) * 0.5f;
 		localPosition.z = topLeft.z;
 		quad.rotation = Quaternion.LookRotation(Camera.main.transform.forward, Camera.main.transform.up);
 	}

@@ -218,10 +218,12 @@ public class SeqAct_AnimationInfo : SequenceAction
 	{
 		// Resolved on every read, so the output follows whichever GameObject and clip name the
 		// inputs give at that moment.
-		animationComponent = actionArgs[0].ValueAsGameObject().GetComponentInChildren<Animation>();
+		GameObject go = actionArgs[0].ValueAsGameObject();
+		animationComponent = go ? go.GetComponentInChildren<Animation>() : null;
 		animationName = actionArgs[1].ValueAsString();
 		
-		// Returns null rather than a length when the component or the named clip is missing.
+		// Returns null rather than a length when the object, the component or the named clip is
+		// missing.
 		if (animationComponent == null || animationComponent[animationName] == null)
 			return null;
 

@@ -161,6 +161,8 @@ public class RopeMesh : MonoBehaviour {
 		// One point gives no gap to join, and uvYMul would divide by zero.
 		if (ropePoints == null || ropePoints.Length < 2) {
 			Debug.LogError("Rope requires 2 or more points");
+			// Hides the mesh of the longer rope, which would otherwise stay drawn.
+			renderer.enabled = false;
 			return;
 		}
 		
@@ -206,9 +208,9 @@ public class RopeMesh : MonoBehaviour {
 				uv.y = i * uvYMul;
 				
 				verts[(i*numVertsPerRing) + j] = tempVert;
-				// The offset from the centre divided by the radius is a unit normal, turned into
-				// world directions.
-				normals[(i*numVertsPerRing) + j] = transform.TransformDirection((tempVert-prevOut) * oneOverRadius);
+				// The offset from the centre divided by the radius is a unit normal, in the mesh's own
+				// space like the vertices.
+				normals[(i*numVertsPerRing) + j] = (tempVert-prevOut) * oneOverRadius;
 				
 				tempVert.x = curr.x + pointXOffsets[prevIndex];
 				tempVert.z = curr.z + pointZOffsets[prevIndex];

@@ -214,6 +214,12 @@ public class ArcherTests
 		Input.SetAxis("Mouse Y", -1f);
 		Host.Frames(3);
 		Assert.Equal(angle, X("RightWrist", true));
+		// Turned off and on again, the joint keeps its rest pose and so its pose at the limit.
+		Quaternion pose = JointOf("RightWrist").transform.localRotation;
+		JointOf("RightWrist").enabled = false;
+		JointOf("RightWrist").enabled = true;
+		Host.Frame();
+		Assert.True(Quaternion.Angle(pose, JointOf("RightWrist").transform.localRotation) < 0.01f);
 	}
 
 	[Fact]

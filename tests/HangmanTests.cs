@@ -98,6 +98,10 @@ public class HangmanTests
 		Assert.Equal(new[] { "LostLevel" }, sent);
 		Assert.True(scene.balloonPop.isPlaying && scene.balloonParticlesGO.activeSelf && !scene.balloon.gameObject.activeSelf);
 		Assert.Equal(0f, hud.quad.localScale.x);
+		// The empty bar stays at its area's left edge, halfway down, also after the window is resized.
+		Screen.SetResolution(800, 800, false);
+		Host.Frame();
+		Assert.Equal(0f, (hud.quad.position - Camera.main.ViewportToWorldPoint(new Vector3(0.05f, 0.9f, 0.5f))).magnitude, 4);
 		Assert.Equal(hits.EndsWith("rope") ? 2 : 4, rope.ropePoints.Length);
 	}
 
@@ -112,6 +116,8 @@ public class HangmanTests
 		Assert.Equal(at < 0 ? points : points.Take(at), rope.ropePoints);
 		if (at >= 0) Assert.Equal(points.Skip(at), points[at].GetComponent<RopeMesh>().ropePoints);
 		foreach (RopeMesh r in ropes.Where(r => r.ropePoints.Length >= 2)) Assert.Equal(r.ropePoints.Length * 9, MeshOf(r).vertexCount);
+		// A rope left too short stops drawing its old mesh.
+		foreach (RopeMesh r in ropes) Assert.Equal(r.ropePoints.Length >= 2, r.renderer.enabled);
 		Assert.Equal(at == 0 || at == 1 || at == 4, Host.Logs.Contains("Error: Rope requires 2 or more points"));
 	}
 

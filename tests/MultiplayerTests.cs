@@ -118,7 +118,7 @@ public class MultiplayerTests
 				return bar;
 			}).ToArray();
 			platform = new GameObject("Platform", typeof(TNObject), typeof(FloatingPlatform)).transform;
-			platform.position = new Vector3(0f, 2f, 0f);
+			platform.position = new Vector3(0f, 50f, 0f);
 			new GameObject("AutoCreate").AddComponent<TNAutoCreate>().prefab = Host.Prefab("Crate");
 		});
 	}
@@ -139,7 +139,7 @@ public class MultiplayerTests
 		Assert.Equal((siege.side1Path[1], 0f, siege.side2Path[1], 1f), (warriors[0].pathToFollow, warriors[0].pathT, warriors[1].pathToFollow, warriors[1].pathT));
 		Assert.Equal(new Vector3(5f, 0f, -20f), warriors[0].transform.position);
 		float[] heights = Enumerable.Range(0, 160).Select(i => { Host.Frame(0.25f); return platform.position.y; }).ToArray();
-		Assert.True(heights.Min() > 0.94f && heights.Max() < 3.06f && heights.Skip(2).Where((y, i) => (y - heights[i + 1]) * (heights[i + 1] - heights[i]) < 0f).Any());
+		Assert.True(heights.Min() > 50f && heights.Max() < 53.06f && heights.Skip(2).Where((y, i) => (y - heights[i + 1]) * (heights[i + 1] - heights[i]) < 0f).Any());
 		Vector3 powerup = ((Powerup)Object.FindObjectOfType(typeof(Powerup))).transform.position;
 		Assert.True(Mathf.Abs(powerup.x) <= 10f && Mathf.Abs(powerup.z) <= 10f && powerup.y >= 1f);
 	}
@@ -171,6 +171,7 @@ public class MultiplayerTests
 		Assert.False(warrior);
 		Assert.Equal((0.98f, 1f), (bars[0].health, bars[1].health));
 		Assert.Equal(0.98f * width, bars[0].quad.localScale.x, 5);
+		Assert.Equal(Camera.main.ViewportToWorldPoint(new Vector3(0.25f, 0.9f, 0.5f)).y, bars[0].quad.position.y, 4);
 	}
 
 	static Archer Copy(int owner, uint uid) { return TNManager.CreateAs(owner, uid, ProbablyArcheryDefinitions.ArcherPrefab, Vector3.zero, Quaternion.identity).GetComponent<Archer>(); }
