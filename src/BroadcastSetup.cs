@@ -21,8 +21,7 @@ public class BroadcastSetup : MonoBehaviour
         // Only add the event listeners if there's a broadcast controller around
         if (twitchBroadcastController != null)
         {
-            // Handlers are added on every enable and never removed, so disabling and re-enabling
-            // subscribes them again.
+            // Handlers are added on enable and removed on disable.
             twitchBroadcastController.BroadcastStarted += BroadcastStarted;
             twitchBroadcastController.BroadcastStopped += BroadcastStopped;
 
@@ -41,6 +40,15 @@ public class BroadcastSetup : MonoBehaviour
         {
             copyScreen.enabled = false;
             enabled = false;
+        }
+    }
+
+    void OnDisable()
+    {
+        if (twitchBroadcastController != null)
+        {
+            twitchBroadcastController.BroadcastStarted -= BroadcastStarted;
+            twitchBroadcastController.BroadcastStopped -= BroadcastStopped;
         }
     }
 

@@ -26,6 +26,11 @@ public class CopyScreenToTwitchRT : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        Destroy(screenRT);
+    }
+
     void OnRenderImage(RenderTexture source, RenderTexture destination)
     {
         // Copy the frame to the render texture

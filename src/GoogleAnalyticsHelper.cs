@@ -54,8 +54,7 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour {
 		long timestamp = GetEpochTime();
 		
 
-		// No dot separates timestamp and the following 2, so they run together.
-		string cookie_data = timespanInt + "." + timestamp + "2.2.2." + utmcsr_direct;
+		string cookie_data = timespanInt + "." + timestamp + ".2.2.2." + utmcsr_direct;
 		
 		cookie = System.String.Format(cookie,timespanInt,RandomVal, timestamp,timestamp,timestamp);
 		
@@ -78,7 +77,7 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour {
 		requestParams.Add("utmdt", WWW.EscapeURL(page));
 		requestParams.Add("utmhid", RandomVal.ToString());
 		requestParams.Add("utmr", "-");
-		requestParams.Add("utmp", page );
+		requestParams.Add("utmp", WWW.EscapeURL(page));
 		requestParams.Add("utmac", accountid);
 		requestParams.Add("utmcc", cookie + "__utmz" + eq + cookie_data);
 
@@ -113,11 +112,9 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour {
 
 	private static long GetEpochTime() 
 	{		
-		System.DateTime presentTime = System.DateTime.Now; 
-		// Parsing a date string depends on the current culture.
-		System.DateTime convertTime = System.Convert.ToDateTime("1/1/1970 0:00:00 AM");
+		System.DateTime presentTime = System.DateTime.UtcNow; 
+		System.DateTime convertTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 		System.TimeSpan span = presentTime.Subtract(convertTime);
-		// Whole seconds from local time, so the result is shifted by the time-zone offset.
 		long timeInSeconds = ((((span.Days * 24) + span.Hours) * 60) + span.Minutes) * 60 + span.Seconds;
 		return timeInSeconds;
 	}

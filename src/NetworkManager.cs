@@ -118,12 +118,13 @@ public class NetworkManager : MonoBehaviour
 			for (int i = 0; i < lanServers.size; i ++)
 			{
 				ServerList.Entry e = lanServers[i];
-				// Pressing V connects to each listed LAN server in turn within the same frame.
+				// Pressing V connects to the first listed LAN server.
 				if (GUILayout.Button( e.externalAddress.ToString() ) || Input.GetKeyUp(KeyCode.V))
 				{
 					// Hides the connect buttons so a second connection cannot be started.
 					attemptingConnection = true;
 					TNManager.Connect( e.externalAddress, e.internalAddress );
+					break;
 				}
 			}
 			

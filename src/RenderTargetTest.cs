@@ -20,6 +20,11 @@ public class RenderTargetTest : MonoBehaviour
 		rt = rt2;
 	}
 	
+	void OnDestroy ()
+	{
+		Destroy (rt2);
+	}
+	
 	void OnPreRender ()
 	{
 		if (rt != null) 

@@ -1,7 +1,7 @@
 /*
  * Points the camera at a new render texture twice its pixel size, destroyed again on disable. When
- * useOtherCamerasRT is set, a coroutine then switches the camera to otherCamera's texture once the
- * current frame ends.
+ * useOtherCamerasRT is set, a coroutine then destroys it and switches the camera to otherCamera's
+ * texture once the current frame ends; that texture stays otherCamera's and is not destroyed here.
  */
 using UnityEngine;
 using System.Collections;
@@ -31,7 +31,7 @@ public class RenderToRT : MonoBehaviour
 		
 	void OnDisable ()
 	{
-		if (camera.targetTexture)
+		if (camera.targetTexture && !useOtherCamerasRT)
 		{
 			DestroyImmediate (camera.targetTexture);
 		}
@@ -47,6 +47,7 @@ public class RenderToRT : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 		
+		Destroy (camera.targetTexture);
 		camera.targetTexture = otherCamera.targetTexture;
 	}
 

@@ -144,7 +144,7 @@ public class ServerListManager : MonoBehaviour
 		DownloadingList = false;
 
 		// Pings start only after the callback, so it sees ping values from the previous round.
-		StartCoroutine(PingServers());
+		StartCoroutine("PingServers");
 	}
 
 	public IEnumerator PingServers()

@@ -25,8 +25,9 @@ public class SettingDrivenComponent : MonoBehaviour
 		// With no saved value the behaviour keeps its current state.
 		if(PlayerPrefs.HasKey(settingString))
 		{
-			// Any stored value other than 1 disables it.
-			behaviour.enabled = (PlayerPrefs.GetInt(settingString) == 1);
+			// A stored 1, as an int or as the settings manager's string, enables it; anything else
+			// disables it.
+			behaviour.enabled = (PlayerPrefs.GetInt(settingString) == 1 || PlayerPrefs.GetString(settingString) == "1");
 		}
 	}
 }

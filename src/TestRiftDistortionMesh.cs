@@ -85,6 +85,11 @@ public class TestRiftDistortionMesh : MonoBehaviour
 		}
 	}
 	
+	void OnDestroy()
+	{
+		CleanUp();
+	}
+	
 	void CleanUp()
 	{
 		if(mesh)

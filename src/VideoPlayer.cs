@@ -1,7 +1,7 @@
 /*
  * Plays movieTexture with its sound through the object's AudioSource and draws it at the top left
- * with OnGUI, fitted to the main camera. Whenever the movie is ready but not playing, Update
- * resizes and restarts picture and sound together.
+ * with OnGUI, fitted to the main camera. Whenever the movie is ready but neither playing nor
+ * paused, Update resizes and restarts picture and sound together.
  */
 using UnityEngine;
 
@@ -12,13 +12,14 @@ public class VideoPlayer : MonoBehaviour
 	public MovieTexture movieTexture;
 	
 	bool movieStarted;
+	bool paused;
 	float width = 160.0f;
 	float height = 100.0f;
 	float xMin = 10.0f;
 	float yMin = 10.0f;	 
 	
 	void Update (){
-		if(!movieTexture.isPlaying && movieTexture.isReadyToPlay){
+		if(!paused && !movieTexture.isPlaying && movieTexture.isReadyToPlay){
 			SetupVideoSize();
 			//set audio		
 			this.audio.clip= movieTexture.audioClip;
@@ -66,6 +67,8 @@ public class VideoPlayer : MonoBehaviour
 		if(movieTexture)
 		{
 			movieTexture.Pause ();
+			this.audio.Pause ();
+			paused = true;
 		}
 	}
 	
@@ -74,6 +77,8 @@ public class VideoPlayer : MonoBehaviour
 		if(movieTexture)
 		{
 			movieTexture.Play ();
+			this.audio.Play ();
+			paused = false;
 		}
 	}
 

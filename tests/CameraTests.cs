@@ -127,6 +127,7 @@ public class CameraTests
 		UnityBroadcastController twitch = null;
 		CopyScreenToTwitchRT copy = null;
 		Camera eye = null;
+		RenderToRT other = null;
 		Shader riftShader = new Shader("RiftSS");
 		Host.Build(() =>
 		{
@@ -136,6 +137,8 @@ public class CameraTests
 			RenderRTToScreen screen = new GameObject("Screen Camera", typeof(Camera)).AddComponent<RenderRTToScreen>();
 			screen.rtFromCamera = screen.rtFromCamera2 = eye;
 			screen.riftSSShader = riftShader;
+			other = new GameObject("Right Eye", typeof(Camera)).AddComponent<RenderToRT>();
+			(other.useOtherCamerasRT, other.otherCamera) = (true, eye);
 		});
 		Assert.Same(copy.screenRT, twitch.SceneRenderTexture);
 		Assert.Equal((800, 600), (copy.screenRT.width, copy.screenRT.height));
@@ -153,5 +156,9 @@ public class CameraTests
 		DrawCall shown = Host.Draws.Single(d => d.kind == "Graphics.Blit" && d.args.Length == 3);
 		Assert.Same(eye.targetTexture, shown.args[0]);
 		Assert.Same(eye.targetTexture, ((Material)shown.args[2]).GetTexture("_Overlay"));
+		// An eye drawing into the other eye's texture leaves it alive when turned off.
+		Assert.Same(eye.targetTexture, other.camera.targetTexture);
+		other.enabled = false;
+		Assert.True(eye.targetTexture);
 	}
 }

@@ -139,6 +139,9 @@ public class HordeRamboTests
 		Assert.InRange(Guys.Count("Shot(Clone)"), 4, 5);
 		Rect video = (Rect)Host.Draws.Single(d => d.kind == "GUI.DrawTexture").args[0];
 		Assert.Equal((10f, 10f, 1024f, 576f, "Movie"), (video.x, video.y, video.width, video.height, r.videoPlayer.audio.clip.name));
+		r.videoPlayer.Pause();
+		Host.Frame();
+		Assert.False(r.videoPlayer.movieTexture.isPlaying || r.videoPlayer.audio.isPlaying);
 		gun.StopShooting();
 		Host.Frames(4);
 		Assert.False(gun.flareObject.activeSelf);

@@ -57,6 +57,10 @@ public class MenuTests
 		menu.ssaoCheckbox.SendMessage("OnClick");
 		Assert.Equal(0, PlayerPrefs.GetInt("SSAO"));
 		Assert.False(effect.enabled);
+		// The settings manager saves its values as strings.
+		SettingsManager.SetValue(SettingsManager.Setting_SSAO, true);
+		SettingsManager.SettingChanged();
+		Assert.True(effect.enabled);
 		menu.controlsHelpCheckbox.SendMessage("OnClick");
 		Assert.True(SceneSetup.showControls);
 		menu.windowCheckbox.SendMessage("OnClick");

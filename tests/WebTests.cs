@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -136,6 +137,23 @@ public class WebTests : IClassFixture<WebServices>
 		web.Await("utmp=WithDomain");
 		Thread.Sleep(300);
 		Assert.False(web.Saw("utmp=NoDomain"));
+	}
+
+	[Fact]
+	public void AHitCarriesTheUnixTimeWhateverTheCulture()
+	{
+		Play.Fresh();
+		web.Clear();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+			GoogleAnalyticsHelper.Settings("UA-1", "game.example");
+			GoogleAnalyticsHelper.LogPage("Timed");
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		string[] cookie = web.Await("utmp=Timed").Split("__utma%3D")[1].Split('.');
+		Assert.InRange(long.Parse(cookie[2]), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 	}
 
 	[Theory]

@@ -50,6 +50,8 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
+		/// <summary>Started by name, so StopCoroutine can stop it by that name.</summary>
+		public Coroutine StartCoroutine(string methodName) { return Host.StartCoroutine(this, (IEnumerator)Host.Find(GetType(), methodName).Invoke(this, null), methodName); }
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }

@@ -72,6 +72,7 @@ namespace UnityEngine
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
+		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; time = 0f; }
 	}
 
