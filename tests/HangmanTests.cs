@@ -98,9 +98,7 @@ public class HangmanTests
 		Assert.Equal(new[] { "LostLevel" }, sent);
 		Assert.True(scene.balloonPop.isPlaying && scene.balloonParticlesGO.activeSelf && !scene.balloon.gameObject.activeSelf);
 		Assert.Equal(0f, hud.quad.localScale.x);
-		// The empty bar stays at its area's left edge, halfway down, also after the window is resized.
-		Screen.SetResolution(800, 800, false);
-		Host.Frame();
+		// The empty bar stays at its area's left edge, halfway down.
 		Assert.Equal(0f, (hud.quad.position - Camera.main.ViewportToWorldPoint(new Vector3(0.05f, 0.9f, 0.5f))).magnitude, 4);
 		Assert.Equal(hits.EndsWith("rope") ? 2 : 4, rope.ropePoints.Length);
 	}

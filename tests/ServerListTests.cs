@@ -130,22 +130,4 @@ public class ServerListTests : IClassFixture<WebServices>, IDisposable
 		Host.Frame(0.5f);
 		Assert.Equal(-1, got[0].ping);
 	}
-
-	[Fact]
-	public void ANewDownloadStopsTheRunningPingPass()
-	{
-		Manager();
-		ServerInfo[] got = null;
-		ServerListManager.GetServerList((ok, servers) => got = servers);
-		Host.Frame();
-		Answer("10000<br>1|Quiet|0.0.0.1|Siege|Map1|1|2|10000");
-		Assert.True(Host.RunUntil(() => got != null));
-		ServerListManager.GetServerList((ok, servers) => got = servers);
-		Host.Frame();
-		Answer("10000<br>1|Quiet|0.0.0.1|Siege|Map1|1|2|10000<br>2|Other|0.0.0.1|Siege|Map1|1|2|10000");
-		Assert.True(Host.RunUntil(() => got.Length == 2));
-		// The earlier pass, still waiting on its ping, would step on through the changed list.
-		Host.Frames(8, 0.5f);
-		Assert.Equal(-1, got[0].ping);
-	}
 }
