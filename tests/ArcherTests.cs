@@ -1,4 +1,4 @@
-// Jobs 9-12: archer aiming and shooting, arrow flight and impact, and the targets level.
+// Archer aiming and shooting, arrow flight and impact, and the targets level.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 25 and 26: the camera manager, the headset rig and HUD, render targets and the broadcast copy.
+// The camera manager, the headset rig and HUD, render targets and the broadcast copy.
 using System.Globalization;
 using System.Linq;
 using Twitch.Broadcast;

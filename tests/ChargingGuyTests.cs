@@ -1,4 +1,4 @@
-// Job 13: the charging guy through ChargingGuy, SceneChargingGuy, Ragdoll, Explosion, ObjectManager,
+// The charging guy through ChargingGuy, SceneChargingGuy, Ragdoll, Explosion, ObjectManager,
 // ChargingGuyHandCorrection and WaypointPath as their scene joins them.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 15: the hangman level through HangmanScene, HangmanHead, HangmanRope, RopeSplitPiece, RopeMesh and HangmanHUD as its scene joins them.
+// The hangman level through HangmanScene, HangmanHead, HangmanRope, RopeSplitPiece, RopeMesh and HangmanHUD as its scene joins them.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

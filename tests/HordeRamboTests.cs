@@ -1,4 +1,4 @@
-// Jobs 14 and 16: the horde and Rambo levels through HordeScene, SwapArmSkinned, BalloonExploder,
+// The horde and Rambo levels through HordeScene, SwapArmSkinned, BalloonExploder,
 // RamboScene, GunFire, VideoPlayer, PathFollower and ChargingGuy as their scenes join them.
 using System;
 using System.Linq;

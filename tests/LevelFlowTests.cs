@@ -1,4 +1,4 @@
-// Job 8 (SceneSetup, SceneVolume, ClothTimescale) and job 27 (DrawLines, GLRendering, DebugDraw, SegmentIntersection).
+// Level flow (SceneSetup, SceneVolume, ClothTimescale) and debug drawing (DrawLines, GLRendering, DebugDraw, SegmentIntersection).
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 2, 4, 5, 6 and 7: the start's menu scene with its NGUI widgets, and the rules they rest on.
+// The start's menu scene with its NGUI widgets, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 19, 21, 22 and 23: hosting and joining from the menu, battle and siege matches, archer network
+// Hosting and joining from the menu, battle and siege matches, archer network
 // sync and the channel join replay, through the game's classes on the TNet stand-in.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 28 (scene motion), 29 (scene helpers) and 30 (audio helpers), one test each.
+// Scene motion, scene helpers and audio helpers, one test each.
 using UnityEngine;
 using Xunit;
 

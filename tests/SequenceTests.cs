@@ -1,4 +1,4 @@
-// Job 18: Sequence runs Level.cs's SeqAct_* actions in turn; SceneTargets enables its won sequence.
+// Sequence runs Level.cs's SeqAct_* actions in turn; SceneTargets enables its won sequence.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 20 (the server list) against the web services replacement, and the list's rules against a
+// The server list against the web services replacement, and the list's rules against a
 // listener on this machine that answers the list request with a given text.
 using System;
 using System.Collections.Generic;

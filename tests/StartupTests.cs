@@ -1,4 +1,4 @@
-// Job 1: start-up through GameManager, SettingsManager, BootstrapLoader and DontDestroyObject as the start joins them.
+// Start-up through GameManager, SettingsManager, BootstrapLoader and DontDestroyObject as the start joins them.
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;

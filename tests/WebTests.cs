@@ -1,4 +1,4 @@
-// Jobs 3 (downloads and news line) and 24 (analytics) against the web services replacement, which
+// Downloads, the news line and analytics against the web services replacement, which
 // these tests start, with http_proxy pointed at it.
 using System;
 using System.Collections.Generic;

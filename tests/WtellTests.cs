@@ -1,4 +1,4 @@
-// Job 17: the William Tell level through WtellScene, AppleChildCollider and AppleChunksExplode as its scene joins them.
+// The William Tell level through WtellScene, AppleChildCollider and AppleChunksExplode as its scene joins them.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
