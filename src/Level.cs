@@ -867,8 +867,8 @@ public class SeqAct_ParticleEmission : SequenceAction
 		// though only Length > 1 is checked.
 		if (actionArgs.Length > 1)
 		{
-			GameObject aGO = actionArgs[0].ValueAsGameObject();
-			if (aGO == null)
+			GameObject go = actionArgs[0].ValueAsGameObject();
+			if (go == null)
 			{
 				Debug.LogError("No GameObject assigned");
 				actionComplete = true;
@@ -877,17 +877,17 @@ public class SeqAct_ParticleEmission : SequenceAction
 			
 			if (actionArgs[2].ValueAsBool())
 			{
-				bool abEmit = actionArgs[1].ValueAsBool();
+				bool emit = actionArgs[1].ValueAsBool();
 				// Recursive mode includes the GameObject's own emitters as well as every child's.
-				foreach (ParticleEmitter aPE in aGO.GetComponentsInChildren<ParticleEmitter>())
-					aPE.emit = abEmit;
+				foreach (ParticleEmitter emitter in go.GetComponentsInChildren<ParticleEmitter>())
+					emitter.emit = emit;
 			}
 			else
 			{
-				bool abEmit = actionArgs[1].ValueAsBool();
-				ParticleEmitter aPE = aGO.GetComponent<ParticleEmitter>();
-				if (aPE != null)
-					aPE.emit = abEmit;
+				bool emit = actionArgs[1].ValueAsBool();
+				ParticleEmitter emitter = go.GetComponent<ParticleEmitter>();
+				if (emitter != null)
+					emitter.emit = emit;
 			}
 		}
 		else
