@@ -102,9 +102,9 @@ public class Archer : MonoBehaviour
 	public int armMaterialIndex = 1;
 	private bool dodgingLeft;
 
-	private int joystickMovingLeft;
+	private int leftStickJoint;
 
-	private int joystickMovingRight;
+	private int rightStickJoint;
 
 	public enum ActivityState
 	{
@@ -373,38 +373,38 @@ public class Archer : MonoBehaviour
 
 							if (Input.GetButtonDown("LeftBumper"))
 							{
-								joystickMovingLeft++;
+								leftStickJoint++;
 								// Bumpers cycle 0 wrist, 1 elbow, 2 shoulder, then wrap to 0; the
 								// matching menu label is shown.
-								if (joystickMovingLeft == 3) joystickMovingLeft = 0;
+								if (leftStickJoint == 3) leftStickJoint = 0;
 								
 								Menu.LeftWristLabel.SetActive(false);
 								Menu.LeftElbowLabel.SetActive(false);
 								Menu.LeftShoulderLabel.SetActive(false);
 							
-								if (joystickMovingLeft == 0)
+								if (leftStickJoint == 0)
 									Menu.LeftWristLabel.SetActive(true);
-								if (joystickMovingLeft == 1)
+								if (leftStickJoint == 1)
 									Menu.LeftElbowLabel.SetActive(true);
-								if (joystickMovingLeft == 2)
+								if (leftStickJoint == 2)
 									Menu.LeftShoulderLabel.SetActive(true);
 					
 							}
 
 							if (Input.GetButtonDown("RightBumper"))
 							{
-								joystickMovingRight++;
-								if (joystickMovingRight == 3) joystickMovingRight = 0;
+								rightStickJoint++;
+								if (rightStickJoint == 3) rightStickJoint = 0;
 								
 								Menu.RightWristLabel.SetActive(false);
 								Menu.RightElbowLabel.SetActive(false);
 								Menu.RightShoulderLabel.SetActive(false);
 								
-								if (joystickMovingRight == 0)
+								if (rightStickJoint == 0)
 									Menu.RightWristLabel.SetActive(true);
-								if (joystickMovingRight == 1)
+								if (rightStickJoint == 1)
 									Menu.RightElbowLabel.SetActive(true);
-								if (joystickMovingRight == 2)
+								if (rightStickJoint == 2)
 									Menu.RightShoulderLabel.SetActive(true);
 					
 							}
@@ -412,22 +412,22 @@ public class Archer : MonoBehaviour
 							// deltas are overridden by joystick
 							if (joystickMoving)
 							{
-								shoulderMoving = (joystickMovingLeft == 2 || joystickMovingRight == 2);
-								elbowMoving = (joystickMovingLeft == 1 || joystickMovingRight == 1);
+								shoulderMoving = (leftStickJoint == 2 || rightStickJoint == 2);
+								elbowMoving = (leftStickJoint == 1 || rightStickJoint == 1);
 								// While nocked the wrist is always movable so the bow hand can aim
 								// regardless of the bumper choice.
-								wristMoving = (joystickMovingLeft == 0 || joystickMovingRight == 0 || activityState == ActivityState.ArrowNocked);
+								wristMoving = (leftStickJoint == 0 || rightStickJoint == 0 || activityState == ActivityState.ArrowNocked);
 							}
 
 							if (shoulderMoving)
 							{
 								controlStates |= ControlState.ShoulderMove;
-								if (joystickMovingLeft == 2)
+								if (leftStickJoint == 2)
 									controlStatesLeft |= ControlState.ShoulderMove;
 								else if ((controlStatesLeft & ControlState.ShoulderMove) == ControlState.ShoulderMove)
 									controlStatesLeft ^= ControlState.ShoulderMove;
 								
-								if (joystickMovingRight == 2)
+								if (rightStickJoint == 2)
 									controlStatesRight |= ControlState.ShoulderMove;
 								else if ((controlStatesRight & ControlState.ShoulderMove) == ControlState.ShoulderMove)
 									controlStatesRight ^= ControlState.ShoulderMove;
@@ -443,7 +443,7 @@ public class Archer : MonoBehaviour
 								controlStates |= ControlState.ArmTwist;
 						
 								
-								if (joystickMovingLeft == 1)
+								if (leftStickJoint == 1)
 								{
 									controlStatesLeft |= ControlState.ElbowBend;
 									controlStatesLeft |= ControlState.ArmTwist;
@@ -456,7 +456,7 @@ public class Archer : MonoBehaviour
 										controlStatesLeft ^= ControlState.ArmTwist;
 						
 								}
-								if (joystickMovingRight == 1)
+								if (rightStickJoint == 1)
 								{
 									controlStatesRight |= ControlState.ElbowBend;
 									controlStatesRight |= ControlState.ArmTwist;
@@ -481,13 +481,13 @@ public class Archer : MonoBehaviour
 							{
 								controlStates |= ControlState.Wrist;
 								
-								if (joystickMovingLeft == 0)
+								if (leftStickJoint == 0)
 									controlStatesLeft |= ControlState.Wrist;
 								else if ((controlStatesLeft & ControlState.Wrist) == ControlState.Wrist)
 									controlStatesLeft = controlStatesLeft ^ ControlState.Wrist;
 								
 								// if an arrow is nocked, only allow wrist control on the right hand
-								if ((joystickMovingRight == 0) || activityState == ActivityState.ArrowNocked)
+								if ((rightStickJoint == 0) || activityState == ActivityState.ArrowNocked)
 									controlStatesRight |= ControlState.Wrist;
 								else if ((controlStatesRight & ControlState.Wrist) == ControlState.Wrist)
 									controlStatesRight ^= ControlState.Wrist;
