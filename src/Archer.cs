@@ -534,9 +534,9 @@ public class Archer : MonoBehaviour
 		// indexes must be contiguous from 0 or this loop never ends.
 		int updateIndex = 0;
 		int totalJointUpdates = childJoints.Length;
-		// Despite its name this means all joints reached their target; any joint still moving
+		// True while all joints have reached their target; any joint still moving
 		// clears it.
-		bool gettingArrow = true;
+		bool allJointsArrived = true;
 		while (totalJointUpdates > 0)
 		{
 			for (int i = 0; i < childJoints.Length; i++)
@@ -549,9 +549,9 @@ public class Archer : MonoBehaviour
 					{
 						if (!childJoints[i].JointGetArrow())
 						{
-							if (gettingArrow)
+							if (allJointsArrived)
 							{
-								gettingArrow = false;
+								allJointsArrived = false;
 							}
 						}
 					}
@@ -559,9 +559,9 @@ public class Archer : MonoBehaviour
 					{
 						if (!childJoints[i].JointReturning())
 						{
-							if (gettingArrow)
+							if (allJointsArrived)
 							{
-								gettingArrow = false;
+								allJointsArrived = false;
 							}
 						}		
 					}
@@ -577,7 +577,7 @@ public class Archer : MonoBehaviour
 		}
 		
 		if (activityState == ActivityState.GettingArrow){
-			if (gettingArrow)
+			if (allJointsArrived)
 			{
 				// Once every joint reaches the quiver the arrow is spawned and the arm heads back.
 				activityState = ActivityState.ReturningArm;
@@ -586,7 +586,7 @@ public class Archer : MonoBehaviour
 		}
 		else if (activityState == ActivityState.ReturningArm)
 		{
-			if (gettingArrow)
+			if (allJointsArrived)
 			{
 				activityState = ActivityState.Normal;
 			}
@@ -647,21 +647,21 @@ public class Archer : MonoBehaviour
 	{
 		if (!owned)
 		{
-			int jointCount = 0;
+			int angleIndex = 0;
 			for (int i = 0; i < childJoints.Length; i++)
 			{
 				if (childJoints[i].syncRotationAxisX)
 				{
 					// The owner packs angles in the same joint order and axis flags, so both sides
 					// must have identical joint hierarchies or indices shift.
-					childJoints[i].currentRotationX = jointAngles[jointCount];
-					jointCount++;
+					childJoints[i].currentRotationX = jointAngles[angleIndex];
+					angleIndex++;
 				}
 				
 				if (childJoints[i].syncRotationAxisY)
 				{
-					childJoints[i].currentRotationY = jointAngles[jointCount];
-					jointCount++;
+					childJoints[i].currentRotationY = jointAngles[angleIndex];
+					angleIndex++;
 				}
 			}
 			
