@@ -173,20 +173,20 @@ public class Arrow : MonoBehaviour
 			hitObject = collisionInfo.gameObject;
 		}
 
-		Vector3 normalSurfaceVelocity = previousVelocity.normalized;
+		Vector3 flightDirection = previousVelocity.normalized;
 		thisTransform.parent = hitObject.transform;
 		
 		Vector3 localHitPoint;
 
-		ArrowHitAdjuster hitMover = hitObject.GetComponent<ArrowHitAdjuster>();
+		ArrowHitAdjuster hitAdjuster = hitObject.GetComponent<ArrowHitAdjuster>();
 		RoundTarget roundTarget = hitObject.GetComponent<RoundTarget>();
 		AppleChildCollider appleChild = hitObject.GetComponent<AppleChildCollider>();
 
-		if (hitMover != null)
+		if (hitAdjuster != null)
 		{
 			// Uses last frame's matrix for moving targets, so the hit is placed where the surface
 			// was when the arrow struck.
-			localHitPoint = hitMover.previousMatrix.MultiplyPoint3x4(hitPoint);
+			localHitPoint = hitAdjuster.previousMatrix.MultiplyPoint3x4(hitPoint);
 		}
 		else
 		{
@@ -201,21 +201,21 @@ public class Arrow : MonoBehaviour
 		// fix for apple slices
 		if (hitObject.layer == LayerMask.NameToLayer("AppleChunks"))
 		{
-			FixedJoint thisFixedJoint = hitObject.GetComponent<FixedJoint>();
-			if (thisFixedJoint)
+			FixedJoint hitFixedJoint = hitObject.GetComponent<FixedJoint>();
+			if (hitFixedJoint)
 			{
-				Destroy(thisFixedJoint);
+				Destroy(hitFixedJoint);
 			}
 		}
 		
 		Vector3 worldHitPoint = hitObject.transform.TransformPoint(localHitPoint);
 		// Backs the arrow off along its flight path by length minus a random penetration, e.g. 0.6
 		// − 0.2 leaves 0.4 m behind the hit point.
-		thisTransform.position = worldHitPoint - normalSurfaceVelocity * (arrowLength - Random.Range(minArrowPenetration, maxArrowPenetration));
+		thisTransform.position = worldHitPoint - flightDirection * (arrowLength - Random.Range(minArrowPenetration, maxArrowPenetration));
 		
-		if (normalSurfaceVelocity != Vector3.zero)
+		if (flightDirection != Vector3.zero)
 		{
-			thisTransform.rotation = Quaternion.LookRotation(normalSurfaceVelocity);	
+			thisTransform.rotation = Quaternion.LookRotation(flightDirection);	
 		}
 		// Only the host spawns explosions, so one impact makes a single explosion across all
 		// peers.
