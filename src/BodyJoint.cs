@@ -71,8 +71,8 @@ public class BodyJoint : MonoBehaviour {
 		
 		bool allowedActivityState = false;
 		// An empty allowedActivityStates array blocks the joint in every state.
-		for(int l = 0; l < allowedActivityStates.Length; l++) {
-			if(allowedActivityStates[l] == parentArcher.activityState) {
+		for(int i = 0; i < allowedActivityStates.Length; i++) {
+			if(allowedActivityStates[i] == parentArcher.activityState) {
 				allowedActivityState = true;
 				break;
 			}

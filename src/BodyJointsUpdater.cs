@@ -17,16 +17,16 @@ public class BodyJointsUpdater : MonoBehaviour {
 	/// </summary>
 	void Update () {
 		int currentUpdateStep = 0;
-		int loopCounter = childJoints.Length;
+		int jointsLeft = childJoints.Length;
 		
-		while(loopCounter > 0) {
+		while(jointsLeft > 0) {
 			for(int i = 0; i < childJoints.Length; i++) {
 				if(childJoints[i].updateIndex == currentUpdateStep) {
 					childJoints[i].JointUpdate();
-					loopCounter--;
+					jointsLeft--;
 				}
 				
-				if(loopCounter == 0) break;
+				if(jointsLeft == 0) break;
 			}
 			
 			currentUpdateStep++;
