@@ -632,12 +632,12 @@ public class Archer : MonoBehaviour
 	}
 	
 	[RFC(TNetRFC_SyncMultiplayerSetup)]
-	public void SyncMultiplayerSetup(int playerSide, int spawnPoint)
+	public void SyncMultiplayerSetup(int playerSide, int spawnPointIndex)
 	{
 		Debug.Log ("SyncMultiplayerSetup "+owned);
 		if (!owned)
 		{
-			MultiplayerSetup.SetupOtherPlayer(this, playerSide, spawnPoint);
+			MultiplayerSetup.SetupOtherPlayer(this, playerSide, spawnPointIndex);
 		}
 	}
 	
