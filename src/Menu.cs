@@ -126,17 +126,17 @@ public class Menu : MonoBehaviour
 		{
 			return;
 		}
-		string[] array = result.Split(';');
+		string[] parts = result.Split(';');
 		// Needs exactly one semicolon, in the form link;label; text such as "a;b;c" gives three
 		// parts and is ignored.
-		if (array.Length != 2)
+		if (parts.Length != 2)
 		{
 			return;
 		}
-		NetTextURL = array[0];
+		NetTextURL = parts[0];
 		// A literal backslash followed by n in the downloaded text becomes a real line break in
 		// the label.
-		netTextLabel.text = array[1].Replace("\\n", "\n");
+		netTextLabel.text = parts[1].Replace("\\n", "\n");
 	}
 	
 	private void Update()
