@@ -142,8 +142,8 @@ public class Menu : MonoBehaviour
 	private void Update()
 	{
 		// Both stick axes are read once per frame and shared by both modes.
-		float axis = Input.GetAxis("Joy-Horizontal1");
-		float axis2 = Input.GetAxis("Joy-Vertical1");
+		float horizontal = Input.GetAxis("Joy-Horizontal1");
+		float vertical = Input.GetAxis("Joy-Vertical1");
 		if (showingOptions)
 		{
 			// Button 2 in options clicks Back and leaves options mode.
@@ -173,54 +173,54 @@ public class Menu : MonoBehaviour
 			}
 			// The backing sprite follows the popup's open state every frame.
 			popupBackSprite.SetActive(resolutionPopup.isOpen);
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
-			bool flag4 = false;
+			bool moveRight = false;
+			bool moveLeft = false;
+			bool moveUp = false;
+			bool moveDown = false;
 			// Horizontal input takes priority over vertical: a stick at (0.8, -0.9) sets only the
-			// right flag. Positive vertical is up, negative is down.
-			if (Mathf.Abs(axis) > 0.5f)
+			// moveRight flag. Positive vertical is up, negative is down.
+			if (Mathf.Abs(horizontal) > 0.5f)
 			{
-				if (axis < -0.5f)
+				if (horizontal < -0.5f)
 				{
-					flag2 = true;
+					moveLeft = true;
 				}
 				else
 				{
-					flag = true;
+					moveRight = true;
 				}
 			}
-			else if (Mathf.Abs(axis2) > 0.5f)
+			else if (Mathf.Abs(vertical) > 0.5f)
 			{
-				if (axis2 < -0.5f)
+				if (vertical < -0.5f)
 				{
-					flag4 = true;
+					moveDown = true;
 				}
 				else
 				{
-					flag3 = true;
+					moveUp = true;
 				}
 			}
-			if (flag || flag2 || flag3 || flag4)
+			if (moveRight || moveLeft || moveUp || moveDown)
 			{
 				// Vertical steps happen only on the frame the stick leaves neutral, while left and
 				// right repeat every frame they are held, moving the slider 0.01 each time.
 				if (!pressingDirection)
 				{
-					if (flag3)
+					if (moveUp)
 					{
 						SelectUp();
 					}
-					if (flag4)
+					if (moveDown)
 					{
 						SelectDown();
 					}
 				}
-				if (flag2)
+				if (moveLeft)
 				{
 					SelectLeft();
 				}
-				if (flag)
+				if (moveRight)
 				{
 					SelectRight();
 				}
@@ -259,86 +259,86 @@ public class Menu : MonoBehaviour
 					return;
 				}
 				// Stick magnitude must exceed 0.4, otherwise the selection is cleared below.
-				float num = Mathf.Sqrt(axis * axis + axis2 * axis2);
-				if (num > 0.4f)
+				float stickMagnitude = Mathf.Sqrt(horizontal * horizontal + vertical * vertical);
+				if (stickMagnitude > 0.4f)
 				{
 					// Atan2(x, y) gives degrees clockwise from stick-up, and negatives wrap into 0
 					// to 360. Straight up gives 0 (targets), right gives 90 (Berserker), left
 					// gives -90, which wraps to 270 (hangman). The eight sectors are 45 degrees
 					// wide; an angle exactly on a boundary such as 22.5 matches no range and lands
 					// in the last branch.
-					float num2 = Mathf.Atan2(axis, axis2) * 57.29578f;
-					if (num2 < 0f)
+					float angle = Mathf.Atan2(horizontal, vertical) * 57.29578f;
+					if (angle < 0f)
 					{
-						num2 = 360f + num2;
+						angle = 360f + angle;
 					}
-					bool flag5 = false;
-					int num3 = -1;
-					if (num2 > 337.5f || num2 < 22.5f)
+					bool levelSelected = false;
+					int sector = -1;
+					if (angle > 337.5f || angle < 22.5f)
 					{
-						num3 = 0;
+						sector = 0;
 						UICamera.selectedObject = targetsButton;
-						flag5 = true;
+						levelSelected = true;
 					}
-					else if (num2 > 22.5f && num2 < 67.5f)
+					else if (angle > 22.5f && angle < 67.5f)
 					{
-						num3 = 1;
+						sector = 1;
 						UICamera.selectedObject = wtellButton;
-						flag5 = true;
+						levelSelected = true;
 					}
-					else if (num2 > 67.5f && num2 < 112.5f)
+					else if (angle > 67.5f && angle < 112.5f)
 					{
-						num3 = 2;
+						sector = 2;
 						UICamera.selectedObject = BerserkerButton;
-						flag5 = true;
+						levelSelected = true;
 					}
-					else if (num2 > 112.5f && num2 < 157.5f)
+					else if (angle > 112.5f && angle < 157.5f)
 					{
-						num3 = 3;
+						sector = 3;
 						UICamera.selectedObject = ramboButton;
-						flag5 = true;
+						levelSelected = true;
 					}
-					else if (num2 > 157.5f && num2 < 202.5f)
+					else if (angle > 157.5f && angle < 202.5f)
 					{
-						num3 = 4;
+						sector = 4;
 						UICamera.selectedObject = hordeButton;
-						flag5 = true;
+						levelSelected = true;
 					}
-					else if (num2 > 202.5f && num2 < 247.5f)
+					else if (angle > 202.5f && angle < 247.5f)
 					{
-						num3 = 5;
+						sector = 5;
 						UICamera.selectedObject = moonButton;
-						flag5 = true;
+						levelSelected = true;
 					}
-					else if (num2 > 247.5f && num2 < 292.5f)
+					else if (angle > 247.5f && angle < 292.5f)
 					{
-						num3 = 6;
+						sector = 6;
 						UICamera.selectedObject = hangmanButton;
-						flag5 = true;
+						levelSelected = true;
 					}
 					else
 					{
-						num3 = 7;
+						sector = 7;
 						UICamera.selectedObject = spaceButton;
-						flag5 = true;
+						levelSelected = true;
 					}
 					// A level starts when button 0 is released while the stick points into a
 					// sector.
-					if (num3 >= 0 && Input.GetKeyUp(KeyCode.Joystick1Button0))
+					if (sector >= 0 && Input.GetKeyUp(KeyCode.Joystick1Button0))
 					{
 						UICamera.selectedObject.SendMessage("OnClick");
 					}
 					// The prompt is first placed under the button's parent so its 55 scale is set
 					// in that space; Unity keeps world scale on reparenting, so the button's own
 					// scale does not change the prompt's size.
-					if (flag5 && num3 != previousSelected)
+					if (levelSelected && sector != previousSelected)
 					{
 						aButton.transform.parent = UICamera.selectedObject.transform.parent;
 						aButton.transform.localScale = new Vector3(55f, 55f, 1f);
 						aButton.transform.parent = UICamera.selectedObject.transform;
 						aButton.transform.localPosition = new Vector3(aButtomOffsetX, aButtomOffsetY, -1f);
 					}
-					previousSelected = num3;
+					previousSelected = sector;
 					aButton.SetActive(true);
 				}
 				else
