@@ -36,10 +36,10 @@ public class MessageManager
 
 	public static void SendMessage(string message)
 	{
-		ReceiveMessage value;
-		if (callbacks.TryGetValue(message, out value) && value != null)
+		ReceiveMessage receivers;
+		if (callbacks.TryGetValue(message, out receivers) && receivers != null)
 		{
-			value();
+			receivers();
 		}
 	}
 }
