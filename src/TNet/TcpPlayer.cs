@@ -79,14 +79,14 @@ namespace TNet
 			// Send all serialized objects
 			for (int i = 0; i < channel.created.size; ++i)
 			{
-				Channel.CreatedObject obj = channel.created.buffer[i];
+				Channel.CreatedObject createdObject = channel.created.buffer[i];
 
 				buffer.BeginPacket(Packet.ResponseCreate, index);
-				writer.Write(obj.playerID);
-				writer.Write(obj.objectID);
-				writer.Write(obj.uniqueID);
+				writer.Write(createdObject.playerID);
+				writer.Write(createdObject.objectID);
+				writer.Write(createdObject.uniqueID);
 				// The object's saved bytes are copied from its current position for size bytes.
-				writer.Write(obj.buffer.buffer, obj.buffer.position, obj.buffer.size);
+				writer.Write(createdObject.buffer.buffer, createdObject.buffer.position, createdObject.buffer.size);
 				index = buffer.EndTcpPacketStartingAt(index);
 			}
 
