@@ -28,16 +28,16 @@ public class ServerListManager : MonoBehaviour
 	/// Requests arrive as static flags and are only acted on in Update, so static callers need no
 	/// instance; a live instance must exist for anything to happen.
 	/// </summary>
-	private static bool DownloadList = false;
+	private static bool DownloadRequested = false;
 	private static bool DownloadingList = false;
-	private static bool AddServer = false;
-	private static bool UpdateServer = false;
+	private static bool AddServerRequested = false;
+	private static bool UpdateServerRequested = false;
 
 	public delegate void ServerListCallback(bool success, ServerInfo[] servers);
 
 	// Properties
 
-	public static bool IsDownloadingList { get { return DownloadingList || DownloadList; } }
+	public static bool IsDownloadingList { get { return DownloadingList || DownloadRequested; } }
 
 	// Static methods
 
@@ -48,7 +48,7 @@ public class ServerListManager : MonoBehaviour
 		if(DownloadingList)
 			return;
 
-		DownloadList = true;
+		DownloadRequested = true;
 		CurrentCallback = callback;
 	}
 
@@ -56,9 +56,9 @@ public class ServerListManager : MonoBehaviour
 
 	void Update()
 	{
-		if(DownloadList && !DownloadingList)
+		if(DownloadRequested && !DownloadingList)
 		{
-			DownloadList = false;
+			DownloadRequested = false;
 			DownloadingList = true;
 			// Pings are stopped so the enumeration over servers is not running while the download
 			// rewrites the dictionary.
@@ -66,15 +66,15 @@ public class ServerListManager : MonoBehaviour
 			StartCoroutine(DownloadServerList(CurrentCallback));
 		}
 
-		if(AddServer)
+		if(AddServerRequested)
 		{
-			AddServer = false;
+			AddServerRequested = false;
 			StartCoroutine(AddServerCoroutine());
 		}
 
-		if(UpdateServer)
+		if(UpdateServerRequested)
 		{
-			UpdateServer = false;
+			UpdateServerRequested = false;
 			StartCoroutine(UpdateServerCoroutine());
 		}
 	}
@@ -154,7 +154,7 @@ public class ServerListManager : MonoBehaviour
 		while(serversEnumeratorPing.MoveNext())
 		{
 			// Stop pinging when we get a request to download the lisgt
-			if(DownloadList || DownloadingList)
+			if(DownloadRequested || DownloadingList)
 				break;
 
 			float startTime = Time.time;
@@ -218,12 +218,12 @@ public class ServerListManager : MonoBehaviour
 
 	public static void AddServerToDatabase()
 	{
-		AddServer = true;
+		AddServerRequested = true;
 	}
 
 	public static void UpdateServerOnDatabase()
 	{
-		UpdateServer = true;
+		UpdateServerRequested = true;
 	}
 
 	private IEnumerator AddServerCoroutine()
