@@ -65,7 +65,7 @@ public class NetworkManager : MonoBehaviour
 		// Start the server
 		TNServerInstance.Start(serverTcpPort, udpPort, string.Empty, lanPort);
 		// Registered with the server list as a two-player game with one player present.
-		ServerListManager.thisServer = new ServerInfo(serverName, false, mapName, gameMode, (ushort)2, (ushort)1);
+		ServerListManager.thisServer = new ServerInfo(serverName, false, mapName, gameMode, 2, 1);
 		ServerListManager.AddServerToDatabase();
 	}
 	
@@ -95,9 +95,9 @@ public class NetworkManager : MonoBehaviour
 		}
 	}
 
-	void OnNetworkPlayerJoin (TNet.Player p)
+	void OnNetworkPlayerJoin (TNet.Player player)
 	{
-		Debug.Log("OnNetworkPlayerJoin " + p.name + " : " + p.id);
+		Debug.Log("OnNetworkPlayerJoin " + player.name + " : " + player.id);
 	}
 	
 	public void GotServerList (bool success, ServerInfo[] servers)
@@ -117,13 +117,13 @@ public class NetworkManager : MonoBehaviour
 			List<ServerList.Entry> lanServers = GetLanServerList();
 			for (int i = 0; i < lanServers.size; i ++)
 			{
-				ServerList.Entry e = lanServers[i];
+				ServerList.Entry entry = lanServers[i];
 				// Pressing V connects to the first listed LAN server.
-				if (GUILayout.Button( e.externalAddress.ToString() ) || Input.GetKeyUp(KeyCode.V))
+				if (GUILayout.Button( entry.externalAddress.ToString() ) || Input.GetKeyUp(KeyCode.V))
 				{
 					// Hides the connect buttons so a second connection cannot be started.
 					attemptingConnection = true;
-					TNManager.Connect( e.externalAddress, e.internalAddress );
+					TNManager.Connect( entry.externalAddress, entry.internalAddress );
 					break;
 				}
 			}
