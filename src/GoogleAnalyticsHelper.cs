@@ -107,16 +107,15 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour {
 		string url = "http://www.google-analytics.com/__utm.gif?" + string.Join( "&" , request.ToArray ( typeof( string ) ) as string[] );
 		
 		// Fire and forget: the response is never read.
-		WWW r = new WWW( url );
+		new WWW( url );
 	}
 
 	private static long GetEpochTime() 
 	{		
 		System.DateTime presentTime = System.DateTime.UtcNow; 
-		System.DateTime convertTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-		System.TimeSpan span = presentTime.Subtract(convertTime);
-		long timeInSeconds = ((((span.Days * 24) + span.Hours) * 60) + span.Minutes) * 60 + span.Seconds;
-		return timeInSeconds;
+		System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+		System.TimeSpan span = presentTime.Subtract(epochStart);
+		return ((((span.Days * 24) + span.Hours) * 60) + span.Minutes) * 60 + span.Seconds;
 	}
 	
 }
