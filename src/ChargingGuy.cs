@@ -169,8 +169,8 @@ public class ChargingGuy : MonoBehaviour {
 
 			thisTransform.position = pathToFollow.GetPositionFast (pathT);
 			
-			Vector3 forwardPosition;
-			Vector3 backPosition;
+			Vector3 rearPosition;
+			Vector3 frontPosition;
 			
 			// Samples a point 0.02 ahead to face along the path, or 0.02 behind near the end so
 			// there is always a second point.
@@ -181,12 +181,12 @@ public class ChargingGuy : MonoBehaviour {
 					forwardT = pathT;
 					backT = pathT - 0.02f;
 
-					forwardPosition = pathToFollow.GetPositionFast (backT);
-					backPosition = thisTransform.position;
+					rearPosition = pathToFollow.GetPositionFast (backT);
+					frontPosition = thisTransform.position;
 				}
 				else {
-					forwardPosition = thisTransform.position;
-					backPosition = pathToFollow.GetPositionFast (forwardT);
+					rearPosition = thisTransform.position;
+					frontPosition = pathToFollow.GetPositionFast (forwardT);
 				}
 			}
 			else {
@@ -196,19 +196,19 @@ public class ChargingGuy : MonoBehaviour {
 					forwardT = pathT;
 					backT = pathT + 0.02f;
 
-					forwardPosition = pathToFollow.GetPositionFast (backT);
-					backPosition = thisTransform.position;
+					rearPosition = pathToFollow.GetPositionFast (backT);
+					frontPosition = thisTransform.position;
 				}
 				else {
-					forwardPosition = thisTransform.position;
-					backPosition = pathToFollow.GetPositionFast (forwardT);
+					rearPosition = thisTransform.position;
+					frontPosition = pathToFollow.GetPositionFast (forwardT);
 				}
 			}
 			
-			Vector3 newForward = backPosition - forwardPosition;
+			Vector3 newForward = frontPosition - rearPosition;
 			// Skips turning when both samples coincide, since LookRotation of a zero vector is
 			// undefined.
-			if(backPosition != forwardPosition)
+			if(frontPosition != rearPosition)
 				thisTransform.rotation = Quaternion.LookRotation (newForward.normalized, Vector3.up);
 			
 			if(pathDirection == 1.0f && pathT == 1.0f || pathDirection == -1.0f && pathT == 0.0f) {
