@@ -43,7 +43,7 @@ public class HangmanHUD : MonoBehaviour
 		thisTransform.parent = currentCamera.transform;
 		thisTransform.localPosition = Vector3.zero;
 		thisTransform.localRotation = Quaternion.identity;
-		previousCameraWidth = (float)currentCamera.pixelWidth;
+		previousCameraWidth = currentCamera.pixelWidth;
 		quad.parent = thisTransform;
 		CalculateConstants();
 		SetupQuadTransform();
@@ -51,9 +51,9 @@ public class HangmanHUD : MonoBehaviour
 	
 	private void Update()
 	{
-		if (previousCameraWidth != (float)currentCamera.pixelWidth)
+		if (previousCameraWidth != currentCamera.pixelWidth)
 		{
-			previousCameraWidth = (float)currentCamera.pixelWidth;
+			previousCameraWidth = currentCamera.pixelWidth;
 			CalculateConstants();
 			SetupQuadTransform();
 		}
