@@ -24,8 +24,8 @@ public class Explosion : MonoBehaviour {
 		particleSystem.enableEmission = false;
 	}
 	
-	IEnumerator DestroyObject (float timeToStop) {
-		yield return new WaitForSeconds (timeToStop);
+	IEnumerator DestroyObject (float timeToDestroy) {
+		yield return new WaitForSeconds (timeToDestroy);
 		Destroy (gameObject);
 	}
 }
