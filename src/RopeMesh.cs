@@ -167,20 +167,20 @@ public class RopeMesh : MonoBehaviour {
 		}
 		
 		Vector3 tempVert = Vector3.zero;
-		Vector3 prevIn;
-		Vector3 prevOut;
+		Vector3 ringCentre;
+		Vector3 tempVec;
 		Vector3 curr;
 		Vector4 tangent = Vector4.zero;
 		Vector2 uv = Vector2.zero;
 		
-		Vector3 posVec = ropePoints[0].position;
+		Vector3 firstPointPosition = ropePoints[0].position;
 		
 		int numVertsPerRing = ropeSides+1;
 		for(int i = 0; i < numSegments; i++){
 			curr = ropePoints[i].position;
 			// Ring centres are made local to the first point, so the mesh must sit in that point's
 			// space.
-			prevIn = ropePoints[0].InverseTransformPoint(curr);
+			ringCentre = ropePoints[0].InverseTransformPoint(curr);
 			
 			for(int j = 0; j < numVertsPerRing; j++){
 				int index = j;
@@ -199,10 +199,10 @@ public class RopeMesh : MonoBehaviour {
 					nextIndex = 0;
 				}
 				
-				prevOut = prevIn;
-				tempVert.x = prevOut.x + pointXOffsets[index];
-				tempVert.z = prevOut.z + pointZOffsets[index];
-				tempVert.y = prevOut.y;
+				tempVec = ringCentre;
+				tempVert.x = tempVec.x + pointXOffsets[index];
+				tempVert.z = tempVec.z + pointZOffsets[index];
+				tempVert.y = tempVec.y;
 				
 				uv.x = j * uvXMul;
 				uv.y = i * uvYMul;
@@ -210,24 +210,24 @@ public class RopeMesh : MonoBehaviour {
 				verts[(i*numVertsPerRing) + j] = tempVert;
 				// The offset from the centre divided by the radius is a unit normal, in the mesh's own
 				// space like the vertices.
-				normals[(i*numVertsPerRing) + j] = (tempVert-prevOut) * oneOverRadius;
+				normals[(i*numVertsPerRing) + j] = (tempVert-tempVec) * oneOverRadius;
 				
 				tempVert.x = curr.x + pointXOffsets[prevIndex];
 				tempVert.z = curr.z + pointZOffsets[prevIndex];
 				// Height is taken relative to the first point, while x and z stay in world units.
-				tempVert.y = curr.y - posVec.y;
+				tempVert.y = curr.y - firstPointPosition.y;
 				
-				prevOut.x = curr.x + pointXOffsets[nextIndex];
-				prevOut.z = curr.z + pointZOffsets[nextIndex];
-				prevOut.y = curr.y - posVec.y;
+				tempVec.x = curr.x + pointXOffsets[nextIndex];
+				tempVec.z = curr.z + pointZOffsets[nextIndex];
+				tempVec.y = curr.y - firstPointPosition.y;
 				
 				// Prev and next ring offsets give the tangent direction around the ring, scaled to
 				// about unit length.
-				prevOut = (prevOut - tempVert) * oneOverDistanceBetween2Segments;
+				tempVec = (tempVec - tempVert) * oneOverDistanceBetween2Segments;
 				
-				tangent.x = prevOut.x;
-				tangent.y = prevOut.y;
-				tangent.z = prevOut.z;
+				tangent.x = tempVec.x;
+				tangent.y = tempVec.y;
+				tangent.z = tempVec.z;
 				tangent.w = 1.0f;
 				tangents[(i*numVertsPerRing) + j] = tangent;
 				
