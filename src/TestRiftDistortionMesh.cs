@@ -29,9 +29,9 @@ public class TestRiftDistortionMesh : MonoBehaviour
 		Vector2[] uvs = new Vector2[NumSegmentsPlusOne * NumSegmentsPlusOne];
 		int[] indices = new int[NumSegments * NumSegments * 6];
 
-		Vector2 v2;
+		Vector2 point;
 
-		Vector2 test2;
+		Vector2 riftPoint;
 		for(int y = 0; y < NumSegmentsPlusOne; ++y)
 		{
 			float viewportY = (float)y * InvNumSegmentsPlusOne;
@@ -40,36 +40,36 @@ public class TestRiftDistortionMesh : MonoBehaviour
 				float viewportX = (float)x * InvNumSegmentsPlusOne;
 				
 				// x and y are swapped here, so UV u follows the row index.
-				v2.x = viewportY;
-				v2.y = viewportX;
+				point.x = viewportY;
+				point.y = viewportX;
 				
-				uvs[y * NumSegmentsPlusOne + x] = v2;
+				uvs[y * NumSegmentsPlusOne + x] = point;
 
-				test2 = CameraManager.ViewportSpaceToRiftSpace(v2);
+				riftPoint = CameraManager.ViewportSpaceToRiftSpace(point);
 				
 				// Moves each vertex by 0.13333 of the gap between its viewport position and its
 				// Rift position.
-				v2 += (v2 - test2) * 0.13333f;
+				point += (point - riftPoint) * 0.13333f;
 
-				verts[y * NumSegmentsPlusOne + x] = new Vector3(v2.x, v2.y, 0.0f);
+				verts[y * NumSegmentsPlusOne + x] = new Vector3(point.x, point.y, 0.0f);
 			}
 		}
 		
-		int iz = 0;
-		for(int yz = 0; yz < NumSegments; ++yz)
+		int index = 0;
+		for(int cellY = 0; cellY < NumSegments; ++cellY)
 		{
-			for(int xz = 0; xz < NumSegments; ++xz)
+			for(int cellX = 0; cellX < NumSegments; ++cellX)
 			{
 				// Two triangles per grid cell, six indices each: 100 × 100 × 6 = 60000 indices.
-				indices[iz] = (yz + 1) * NumSegmentsPlusOne + (xz + 1);
-				indices[iz + 1] = (yz) * NumSegmentsPlusOne + (xz + 1);
-				indices[iz + 2] = (yz) * NumSegmentsPlusOne + (xz);
+				indices[index] = (cellY + 1) * NumSegmentsPlusOne + (cellX + 1);
+				indices[index + 1] = (cellY) * NumSegmentsPlusOne + (cellX + 1);
+				indices[index + 2] = (cellY) * NumSegmentsPlusOne + (cellX);
 				
-				indices[iz + 3] = (yz) * NumSegmentsPlusOne + (xz);
-				indices[iz + 4] = (yz + 1) * NumSegmentsPlusOne + (xz);
-				indices[iz + 5] = (yz + 1) * NumSegmentsPlusOne + (xz + 1);
+				indices[index + 3] = (cellY) * NumSegmentsPlusOne + (cellX);
+				indices[index + 4] = (cellY + 1) * NumSegmentsPlusOne + (cellX);
+				indices[index + 5] = (cellY + 1) * NumSegmentsPlusOne + (cellX + 1);
 				
-				iz += 6;
+				index += 6;
 			}
 		}
 		
