@@ -16,20 +16,20 @@ public static class DebugDraw {
 		int numEdges,
 		Color colour) {
 		float twoPi = Mathf.PI * 2.0f;
-		float start = 0.0f;
+		float angle = 0.0f;
 		// Angle step between points; with 32 edges this is about 0.196 radians.
-		float end = twoPi / (float)(numEdges);
+		float angleStep = twoPi / numEdges;
 		
-		Vector3 start3d = (circleRight * radius * Mathf.Cos(start)) + (circleUp * radius * Mathf.Sin(start));
+		Vector3 start3d = (circleRight * radius * Mathf.Cos(angle)) + (circleUp * radius * Mathf.Sin(angle));
 		Vector3 start3dCopy = start3d;
 		Vector3 end3d = Vector3.zero;
 		// Starts at 1 because point 0 is already in start3d; the closing edge is drawn after the
 		// loop.
 		for (int i = 1; i < numEdges; i++){
-			start = end * i;
+			angle = angleStep * i;
 			
-			end3d = circleRight * radius * Mathf.Cos(start);
-			end3d += circleUp * radius * Mathf.Sin(start);
+			end3d = circleRight * radius * Mathf.Cos(angle);
+			end3d += circleUp * radius * Mathf.Sin(angle);
 			
 			GLRendering.DrawLine(start3d + position, end3d + position, colour);
 			start3d = end3d;
