@@ -4,9 +4,9 @@ using UnityEngine;
 public class RandomSoundPosition : MonoBehaviour {
 	
 	void Start () {
-		AudioSource s = GetComponent<AudioSource>();
+		AudioSource audioSource = GetComponent<AudioSource>();
 		// Starts the loop at a random point so several copies of the same sound do not play in
 		// step.
-		s.time = Random.Range(0.0f,s.clip.length);
+		audioSource.time = Random.Range(0.0f,audioSource.clip.length);
 	}
 }

@@ -11,21 +11,21 @@ public class TestRiftCameraCast : MonoBehaviour
 		// Runs during editor gizmo drawing, so it logs on every Scene view repaint.
 		Vector2 mPos = (Vector2)camera.ScreenToViewportPoint(Input.mousePosition);
 
-		Vector2 newPos = CameraManager.ViewportSpaceToRiftSpace(mPos);
+		Vector2 riftPos = CameraManager.ViewportSpaceToRiftSpace(mPos);
 
-		Vector2 backPos = CameraManager.DistortionFnInverse2(newPos);
+		Vector2 backPos = CameraManager.DistortionFnInverse2(riftPos);
 
-		Debug.Log (mPos.x + "," + mPos.y + " -> " + newPos.x + "," + newPos.y + " -> " + backPos.x + "," + backPos.y);
+		Debug.Log (mPos.x + "," + mPos.y + " -> " + riftPos.x + "," + riftPos.y + " -> " + backPos.x + "," + backPos.y);
 		
-		Gizmos.DrawSphere( camera.ViewportToWorldPoint( new Vector3(newPos.x,newPos.y, camera.nearClipPlane + 0.1f)) , 0.001f);
+		Gizmos.DrawSphere( camera.ViewportToWorldPoint( new Vector3(riftPos.x,riftPos.y, camera.nearClipPlane + 0.1f)) , 0.001f);
 	}
 
 	void LateUpdate()
 	{
 		Vector2 mPos = (Vector2)camera.ScreenToViewportPoint(Input.mousePosition);
 		
-		Vector2 newPos = CameraManager.ViewportSpaceToRiftSpace(mPos);
+		Vector2 riftPos = CameraManager.ViewportSpaceToRiftSpace(mPos);
 
-		Vector3 pos = camera.ViewportToWorldPoint( new Vector3(newPos.x,newPos.y, camera.nearClipPlane + 0.1f));
+		Vector3 pos = camera.ViewportToWorldPoint( new Vector3(riftPos.x,riftPos.y, camera.nearClipPlane + 0.1f));
 	}	
 }
