@@ -267,7 +267,7 @@ public class Menu : MonoBehaviour
 					// gives -90, which wraps to 270 (hangman). The eight sectors are 45 degrees
 					// wide; an angle exactly on a boundary such as 22.5 matches no range and lands
 					// in the last branch.
-					float angle = Mathf.Atan2(horizontal, vertical) * 57.29578f;
+					float angle = Mathf.Atan2(horizontal, vertical) * Mathf.Rad2Deg;
 					if (angle < 0f)
 					{
 						angle = 360f + angle;
