@@ -16,7 +16,7 @@ public class HangmanScene : MonoBehaviour {
 	bool lostLevel;
 	
 	/// <summary>
-	/// Not used in the shown code.
+	/// Not used.
 	/// </summary>
 	Vector3 startPos = new Vector3 (0f, 1.785952f, -0.0168048f);
 	Vector3 endPos = new Vector3 (0f, 2f, -0.0168048f);
