@@ -11,7 +11,7 @@ public class TestRiftDistortionMesh : MonoBehaviour
 	/// <summary>
 	/// Steps are 1/101, so the last vertex sits at 100/101, just short of 1.
 	/// </summary>
-	private const float InvNumSegmentsPlusOne = 1.0f / (float)NumSegmentsPlusOne;
+	private const float InvNumSegmentsPlusOne = 1.0f / NumSegmentsPlusOne;
 
 
 	// Use this for initialization
@@ -34,10 +34,10 @@ public class TestRiftDistortionMesh : MonoBehaviour
 		Vector2 riftPoint;
 		for(int y = 0; y < NumSegmentsPlusOne; ++y)
 		{
-			float viewportY = (float)y * InvNumSegmentsPlusOne;
+			float viewportY = y * InvNumSegmentsPlusOne;
 			for(int x = 0; x < NumSegmentsPlusOne; ++x)
 			{
-				float viewportX = (float)x * InvNumSegmentsPlusOne;
+				float viewportX = x * InvNumSegmentsPlusOne;
 				
 				// x and y are swapped here, so UV u follows the row index.
 				point.x = viewportY;
